@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Board view: builds one node per cell from the seven-row layout in HexagonConsts.
+/// </summary>
+public class ChessboardView : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject _table;
+    
+    /// <summary>
+    /// Seven rows to match the row loop in CreateNodes; the inner arrays are never allocated here.
+    /// </summary>
+    private ChessboardNodeView[][] _nodeViews = new ChessboardNodeView[7][];
+
+    private HexagonViewFactory _hexagonViewFactory;
+    private GameObject chessboardNodePrefab;
+
+    private void Awake()
+    {
+        _hexagonViewFactory = StrangeIocUtils.GetInstance<HexagonViewFactory>();
+        CreateNodes();
+    }
+
+    private void CreateNodes()
+    {
+        // Each row runs from RowStarts[row] for RowVols[row] columns, so rows may start at
+        // different column indices.
+        for (int rowIndex = 0; rowIndex < 7; rowIndex++)
+        {
+            int colStart = HexagonConsts.RowStarts[rowIndex];
+            int colVol = HexagonConsts.RowVols[rowIndex];
+            for (int colIndex = colStart; colIndex < colStart + colVol; colIndex++)
+            {
+                // 实例化每个节点Prefab
+                var position = GetNodePos(rowIndex, colIndex);
+                GameObject chessboardNode = Instantiate(_hexagonViewFactory.chessboardNodePrefab);
+                chessboardNode.transform.localPosition = position;
+                // Position is set before parenting, so it is interpreted in world space until the
+                // parent is assigned.
+                chessboardNode.transform.parent = _table.transform;
+            }
+        }
+    }
+
+    private Vector3 GetNodePos(int rowIndex, int colIndex)
+    {
+        return Vector3.zero;
+    }
+
+    public void OnCellGroupMoving(GameObject cellGroup)
+    {
+        
+    }
+
+    public void GetNodeFromPos(Vector3 position)
+    {
+        
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Registered as a command bean on the GM shell.
+/// </summary>
+public class GmMetadataCommands
+{
+    [Inject] public GameDefManager GameDefManager { get; set; }
+}
