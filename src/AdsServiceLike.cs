@@ -8,9 +8,9 @@ public interface AdsServiceLike
     bool IsVideoAdPlaying();
     bool IsRewardedReady();
     /// <summary>
-    /// onSuccess has no default here, unlike ShowInterstitialAd.
+    /// callback has no default here, unlike ShowInterstitialAd.
     /// </summary>
-    void ShowRewarded(object adsEventSource, VoidCallback onSuccess);
+    void ShowRewarded(object adsEventSource, VoidCallback callback);
     bool IsInterstitialReady();
     /// <summary>
     /// onSuccess may be omitted; it then defaults to null.

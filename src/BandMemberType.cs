@@ -1,8 +1,9 @@
 public enum BandMemberType
 {
     /// <summary>
-    /// Starts at 1, so Drum is 6 and 0 is unnamed.
+    /// Starts at 1, so Drum is 6; 0 is the fallback type.
     /// </summary>
+    暮光男孩 = 0,
     Vocal = 1, //主唱
     LeadGuitar, //主吉他
     Bass, //贝斯

@@ -82,7 +82,7 @@ public class HexagonGameAccessPanel : Panel
                                 timer.AddCompleteListener(() =>
                                 {
                                     // 游戏开始增加目标
-                                    StrangeIocUtils.GetInstance<GameManager>().ResetMerageInLevelOrAcessGoal();
+                                    StrangeIocUtils.GetInstance<GameManager>().ResetMerageInLevelOrAcessGoal(false);
                                 });
                             }
                         }

@@ -84,7 +84,7 @@ public class TimerManagerService : MonoBehaviour
         return _timerManager.CreateOrRestartTimer(timerId, duration, loop);
     }
 
-    public ITimer CreateOrRestartTimer(TimerId timerId, float duration, bool loop)
+    public ITimer CreateOrRestartTimer(TimerId timerId, float duration, bool loop = false)
     {
         return _timerManager.CreateOrRestartTimer(timerId.ToString(), duration, loop);
     }

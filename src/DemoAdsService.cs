@@ -1,0 +1,107 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Demo 渠道的广告服务: loads no real ad. A rewarded ad counts as watched and an interstitial as closed one frame
+/// after it is shown; the callback then runs once on the main thread. Each step is dispatched as an AdsEvent.
+/// </summary>
+public class DemoAdsService : AdsServiceLike
+{
+    private DemoAdsPlayer _player;
+    private int _playingCount;
+
+    /// <summary>
+    /// Native ad shown between ShowNativeAd and CloseNativeAd.
+    /// </summary>
+    public bool nativeAdShown { get; private set; }
+
+    public bool IsVideoAdPlaying()
+    {
+        return _playingCount > 0;
+    }
+
+    public bool IsRewardedReady()
+    {
+        return true;
+    }
+
+    public void ShowRewarded(object adsEventSource, VoidCallback callback)
+    {
+        Play(adsEventSource, true, callback);
+    }
+
+    public bool IsInterstitialReady()
+    {
+        return true;
+    }
+
+    public void ShowInterstitialAd(object adsEventSource, VoidCallback onSuccess = null)
+    {
+        Play(adsEventSource, false, onSuccess);
+    }
+
+    public void ShowBannerAd(Rect bannerAdRect)
+    {
+        Debug.LogFormat("[DemoAds] banner at {0}x{1}", bannerAdRect.width, bannerAdRect.height);
+    }
+
+    public bool IsNativeAdReady()
+    {
+        return true;
+    }
+
+    public void ShowNativeAd(object adsEventSource, Rect nativeAdRect)
+    {
+        if (!nativeAdShown)
+        {
+            Debug.LogFormat("[DemoAds] native ad shown for {0}", adsEventSource);
+        }
+        nativeAdShown = true;
+    }
+
+    public void CloseNativeAd()
+    {
+        if (nativeAdShown)
+        {
+            Debug.LogFormat("[DemoAds] native ad closed");
+        }
+        nativeAdShown = false;
+    }
+
+    private void Play(object adsEventSource, bool rewardedVideo, VoidCallback callback)
+    {
+        Debug.LogFormat("[DemoAds] show {0} for {1}", rewardedVideo ? "rewarded video" : "interstitial", adsEventSource);
+        _playingCount++;
+        Report(rewardedVideo, AdsActionType.Shown);
+        // 隐藏的 MonoBehaviour 跑协程, 下一帧在主线程结束广告
+        if (_player == null)
+        {
+            _player = new GameObject("DemoAdsPlayer").AddComponent<DemoAdsPlayer>();
+        }
+        _player.StartCoroutine(Finish(rewardedVideo, callback));
+    }
+
+    private IEnumerator Finish(bool rewardedVideo, VoidCallback callback)
+    {
+        yield return null;
+        _playingCount--;
+        if (rewardedVideo)
+        {
+            Report(true, AdsActionType.Rewarded);
+        }
+        Report(rewardedVideo, AdsActionType.Closed);
+        if (callback != null)
+        {
+            callback();
+        }
+    }
+
+    private static void Report(bool rewardedVideo, AdsActionType actionType)
+    {
+        StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(rewardedVideo, actionType));
+    }
+
+    private class DemoAdsPlayer : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Mmo
+{
+    /// <summary>
+    /// Object pool of the framework; the game only names it in a using alias.
+    /// </summary>
+    public class PoolManager
+    {
+    }
+}

@@ -1,0 +1,10 @@
+public static class StringUtils
+{
+    /// <summary>
+    /// True when the text holds at least one non-whitespace character.
+    /// </summary>
+    public static bool HasText(string text)
+    {
+        return !string.IsNullOrWhiteSpace(text);
+    }
+}
