@@ -139,7 +139,8 @@ namespace DG.Tweening
                 if (t.inSequence || t.killed) { active.Remove(t); continue; }
                 if (t.TargetGone) { t.killed = true; active.Remove(t); continue; }
                 t.elapsed += dt;
-                if (t.Goto(t.elapsed)) active.Remove(t);
+                try { if (t.Goto(t.elapsed)) active.Remove(t); }
+                catch (Exception e) { StandIn.Report(e, "tween callback"); }
             }
         }
     }

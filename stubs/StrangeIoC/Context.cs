@@ -53,6 +53,14 @@ namespace strange.extensions.context.impl
         public static IContext firstContext;
 
         internal static readonly List<Context> live = new List<Context>();
+        // Views that woke before their context finished its bindings.
+        internal static readonly List<View> pending = new List<View>();
+
+        static Context()
+        {
+            StandIn.OnReset += () => { firstContext = null; live.Clear(); pending.Clear(); };
+        }
+
         internal readonly MonoBehaviour contextView;
 
         /// <summary>Runs addCoreComponents, mapBindings and postBindings, then Launch unless MANUAL_LAUNCH.</summary>
@@ -81,8 +89,6 @@ namespace strange.extensions.context.impl
 
     public class MVCSContext : Context
     {
-        // Views that woke before their context finished its bindings.
-        private static readonly List<View> pending = new List<View>();
         private bool _ready;
 
         public MVCSContext(MonoBehaviour view) : this(view, ContextStartupFlags.AUTOMATIC) { }

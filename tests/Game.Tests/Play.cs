@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using NUnit.Framework;
+using UnityEngine;
+
+// Starts the game the way the Host does, on a fresh data folder, and drives it with the Host's typed commands.
+public abstract class Play
+{
+    protected string dataPath;
+
+    [SetUp]
+    public void StartGame()
+    {
+        dataPath = Path.Combine(Path.GetTempPath(), "hexagon-test-" + Guid.NewGuid().ToString("N"));
+        Scene.Load(dataPath, 1);
+    }
+
+    [TearDown]
+    public void StopGame()
+    {
+        StandIn.Quit();
+        StandIn.Reset(dataPath, 1);
+        Directory.Delete(dataPath, true);
+    }
+
+    // Quits and starts again on the same data folder, as a player coming back.
+    protected void Restart()
+    {
+        StandIn.Quit();
+        Scene.Load(dataPath, 2);
+    }
+
+    protected static string Run(string command) => Program.Run(command);
+
+    protected static GameObject Find(string path) => Program.Find(path);
+
+    protected static string TextOf(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;
+}
