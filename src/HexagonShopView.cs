@@ -348,9 +348,9 @@ public class HexagonShopView : Panel
         var TemporarySelectedID = ((ShopSkinItem)obj).skinID.ToString();
         // Card names are skin IDs, so this compares the clicked skin with the highlighted card.
         // The frame moves only when they differ, and the background is applied either way.
-        if (TemporarySelectedID != totalSelectBG.gameObject.name)
+        if (totalSelectBG == null || TemporarySelectedID != totalSelectBG.gameObject.name)
         {
-            totalSelectBG.GetChild(0).gameObject.SetActive(false);
+            if (totalSelectBG != null) totalSelectBG.GetChild(0).gameObject.SetActive(false);
             totalSelectBG = itemParent.Find(TemporarySelectedID);
             totalSelectBG.GetChild(0).gameObject.SetActive(true);
         }
@@ -443,9 +443,6 @@ public class HexagonShopView : Panel
         // The button's component is disabled, not made non-interactable, so clicks are ignored
         // until the coroutine turns it back on.
         choujiangBtn.enabled = false;
-        // The charge is read back from the displayed cost text, so that text must hold a plain
-        // integer price set by FreshBtnState or an earlier draw.
-        StrangeIocUtils.GetInstance<HexagonPlayerManager>().CostCoin(int.Parse(choujiangBtn.transform.GetChild(1).GetComponent<Text>().text));
         List<GameObject> stateList = new List<GameObject>();
         List<string> allSkinID = new List<string>();
         //从item栏中寻找没有解锁的皮肤
@@ -460,6 +457,11 @@ public class HexagonShopView : Panel
                 allSkinID.Add(itemParent.GetChild(i).gameObject.name);
             }
         }
+        // A page without a locked card has nothing to draw, so nothing is charged.
+        if (allSkinID.Count == 0) { choujiangBtn.enabled = true; return; }
+        // The charge is read back from the displayed cost text, so that text must hold a plain
+        // integer price set by FreshBtnState or an earlier draw.
+        StrangeIocUtils.GetInstance<HexagonPlayerManager>().CostCoin(int.Parse(choujiangBtn.transform.GetChild(1).GetComponent<Text>().text));
         StartCoroutine(ChouJiangIE(allSkinID));
         //随机挑选一个未解锁的皮肤
         ChouJiangCount++;
@@ -700,6 +702,7 @@ public class HexagonShopView : Panel
 
         // The applied skin becomes the saved selection, so it is restored on the next launch.
         totalSelectID = changeID;
+        SkinItemList.ForEach(n => n.isSelcted = n.skinID == changeID);
         PlayerPrefs.SetInt("HexagonShop_totalSelectID", changeID);
     }
     //切换壁纸

@@ -15,6 +15,7 @@ public class I18nCfg
 	{
 		var cfg = new I18nCfg();
 		cfg.DefaultLocale = defaultLocale;
+		LocaleContextHolder.SetLocale(defaultLocale);
 		cfg.GameDefManager = gameDefManager;
 		cfg.Initialize();
 		return cfg;

@@ -21,6 +21,8 @@ public static class Scene
         audio.EffectSource = audio.gameObject.AddComponent<AudioSource>();
         audio.bgm = Clip("bgm"); audio.success = Clip("success"); audio.fail = Clip("fail"); audio.Access = Clip("Access");
         audio.Clear = Clip("Clear"); audio.Reward = Clip("Reward"); audio.Knock = Clip("Knock");
+        // The scene's music source holds bgm and plays it on awake, looping: the music of the hexagon panels.
+        audio.MusicSource.clip = audio.bgm; audio.MusicSource.loop = true; audio.MusicSource.Play();
 
         var redGift = Object.Instantiate(Resources.Load<GameObject>("Prefabs/RedGift"), canvas.transform);
         redGift.name = "RedGift";
@@ -34,7 +36,7 @@ public static class Scene
         setup.cellGroupPrefab = setup.cellGroupPrefabs[1];
         setup.colorSkins = Blank(10, i => new Texture2D(1, 1));
         setup.merageAgainSprites = Blank(4, i => new Texture2D(1, 1));
-        setup.numberSprite = Blank(21, i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+        setup.numberSprite = Blank(21, i => { var s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); s.name = i.ToString(); return s; });
         setup.viewDefinitions = new List<HexagonViewDef>
         {
             new HexagonViewDef { name = PanelKeys.FullLevelUI, typeName = nameof(BoxFullLevelNowCoinUIView), prefab = Resources.Load<GameObject>("Prefabs/Hexagon/FullLevelUI") },

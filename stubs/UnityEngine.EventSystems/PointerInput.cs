@@ -62,7 +62,7 @@ namespace UnityEngine.EventSystems
             field.onEndEdit.Invoke(field.text);
         }
 
-        // The active hierarchy under root, one object a line, with Text contents, Toggle state and disabled controls.
+        // The active hierarchy under root, one object a line, with Text contents, a SpriteRenderer's named sprite <name>, Toggle state and disabled controls.
         public static string Show(GameObject root)
         {
             var sb = new StringBuilder();
@@ -77,6 +77,8 @@ namespace UnityEngine.EventSystems
             sb.Append(' ', depth * 2).Append(go.name);
             var text = go.GetComponent<Text>();
             if (text != null && text.enabled) sb.Append(": \"").Append((text.text ?? "").Replace("\n", "\\n")).Append('"');
+            var sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null && sprite.sprite != null && !string.IsNullOrEmpty(sprite.sprite.name)) sb.Append(" <").Append(sprite.sprite.name).Append('>');
             var toggle = go.GetComponent<Toggle>();
             if (toggle != null) sb.Append(toggle.isOn ? " [x]" : " [ ]");
             var sel = go.GetComponent<Selectable>();
