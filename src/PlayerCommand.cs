@@ -51,7 +51,7 @@ public class PlayerCommand : EventCommand
     private void OnRedGiftNotice(IEvent payload)
     {
         Debug.Log($"[Player] OnRedGiftNotice.");
-        ToastUtils.ShowToast((string)payload.data);
+        ToastUtils.ShowToast(StrangeIocUtils.GetInstance<MessageSourceAccessor>().GetMessage((string)payload.data));
     }
 
     private void OnRedGiftGiveUpReq()
