@@ -171,6 +171,7 @@ public class GameManager
         accessPanle.ShowPage(true);
 
         StrangeIocUtils.GetInstance<HexagonMissionManager>().MissionData.ClearData();
+        StrangeIocUtils.GetInstance<HexagonMissionManager>().SaveLateAccessMission();
         var dataDic = StrangeIocUtils.GetInstance<HexagonMissionManager>().GetLateAccessMissionMapData();
         StrangeIocUtils.GetInstance<HexagonPlayerManager>()
             .PlayerData
@@ -256,6 +257,7 @@ public class GameManager
         {
             StrangeIocUtils.GetInstance<HexagonPlayerManager>().UpdateMission(
                 StrangeIocUtils.GetInstance<HexagonPlayerManager>().PlayerData.NextMission);
+            StrangeIocUtils.GetInstance<HexagonMissionManager>().SetGoalValue();
         }
 
         if (hexagonGame != null)

@@ -87,6 +87,10 @@ public class HexagonLevelUpView : Panel
                                         Debug.Log("intervalTimes 广告播放完 : " + HexagonLevelUpMediator.ShowXpingIntervalTimes);
                                     });
                                 }
+                                else
+                                {
+                                    StrangeIocUtils.GetInstance<HexagonMissionManager>().dispatcher.Dispatch(HexagonMissionTypeEvent.AccessMissionGoal);
+                                }
                             }
                             else
                             {
@@ -104,6 +108,10 @@ public class HexagonLevelUpView : Panel
                                     });
                                 }
                             }
+                        }
+                        else if (isAccessGoal)
+                        {
+                            StrangeIocUtils.GetInstance<HexagonMissionManager>().dispatcher.Dispatch(HexagonMissionTypeEvent.AccessMissionGoal);
                         }
                         else
                         {

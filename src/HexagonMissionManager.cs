@@ -122,6 +122,7 @@ public class HexagonMissionManager
             MissionData.SetScore(data.Score);
             MissionData.SetFailedMapData(data.FailedMapData);
             MissionData.SetLastGameMapData(data.LastGameMapData);
+            MissionData.SetLateAccessMapData(data.LateAccessMapData);
         }
 
         Debug.Log("读取关卡数据");
