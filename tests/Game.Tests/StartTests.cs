@@ -3,11 +3,20 @@ using UnityEngine;
 
 public class StartTests : Play
 {
+    const string Panel = "HexagonGamePanel";
+
     [Test]
-    public void FirstScreenShowsTheBoardFromMetadata()
+    public void TheFirstScreenShowsTheGameFromTheMetadataWithAPieceInTheTray()
     {
-        string screen = Run("show HexagonGamePanel");
-        StringAssert.Contains("Table", screen);
+        string screen = Run("show " + Panel);
+        Assert.That(TextOf(Panel + "/TopLeft/BeginLevel"), Is.EqualTo("1"));
+        Assert.That(TextOf(Panel + "/TopLeft/EndLevel"), Is.EqualTo("2"));
+        Assert.That(TextOf(Panel + "/TopCenter/Score"), Is.EqualTo("0"));
+        Assert.That(TextOf(Panel + "/TopCenter/BestScore"), Is.EqualTo("0"));
+        Assert.That(TextOf(Panel + "/TopRight/CoinGroup/CoinText"), Is.EqualTo("0"));
+        // The first mission's goal in metadata.json is 5.
+        StringAssert.Contains("NumberSprite <5>", screen);
+        Assert.That(Find(Panel + "/BottomCenter/CellGroup").GetComponentsInChildren<CellView>(), Is.Not.Empty);
         Assert.That(StandIn.Exceptions, Is.Empty);
     }
 }
