@@ -13,18 +13,6 @@ public abstract class BoardPlay : Play
         Tray = Panel + "/BottomCenter/CellGroup", Bottom = Panel + "/BottomCenter";
     protected static readonly int[] Cols = { 4, 5, 6, 7, 6, 5, 4 };
 
-    // A new process starts with these statics as declared; the tests share one process.
-    [SetUp]
-    public void FreshStatics()
-    {
-        HexagonLevelUpMediator.ShowXpingIntervalTimes = 0;
-        HexagonGameMediator.AirPlaneTimeCheckPass = true;
-        GameManager.AdPlaneIsOn = false;
-        GameManager.AdPlaneButton = null;
-        HexagonSetup._isGMOpen = false;
-        AccessGoalManager.SetLevelUpAndAccessGoal(new Vector2(-1, -1), false, false);
-    }
-
     protected static T Get<T>() => StrangeIocUtils.GetInstance<T>();
 
     // Cells as (row, col, num); every other slot is empty.

@@ -13,6 +13,15 @@ public abstract class Play
     {
         dataPath = Path.Combine(Path.GetTempPath(), "hexagon-test-" + Guid.NewGuid().ToString("N"));
         Scene.Load(dataPath, 1);
+        // The tests share one process: statics go back to their first values, as in a new player process.
+        Player.isShowLvupView = false;
+        Player.giveUpTimes = 0;
+        HexagonLevelUpMediator.ShowXpingIntervalTimes = 0;
+        HexagonGameMediator.AirPlaneTimeCheckPass = true;
+        GameManager.AdPlaneIsOn = false;
+        GameManager.AdPlaneButton = null;
+        HexagonSetup._isGMOpen = false;
+        AccessGoalManager.SetLevelUpAndAccessGoal(new Vector2(-1, -1), false, false);
     }
 
     [TearDown]

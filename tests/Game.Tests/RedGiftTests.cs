@@ -17,9 +17,6 @@ public class RedGiftTests : Play
     [SetUp]
     public void ReadTheLog()
     {
-        // Each game starts like a new player process, whose statics hold their first values.
-        Player.isShowLvupView = false;
-        Player.giveUpTimes = 0;
         stderr = Console.Error;
         log = new StringWriter();
         Console.SetError(log);
