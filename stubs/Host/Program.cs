@@ -46,11 +46,11 @@ public static class Program
                 StandIn.Frame();
                 return "";
             case "drag":
+                // Onto an object: the dragged object itself is steered onto it, wherever the game holds it under the pointer.
                 var target = words[2].Split(' ');
-                Vector3 to = target.Length == 2
-                    ? new Vector3(float.Parse(target[0]), float.Parse(target[1]), 0)
-                    : Find(words[2]).transform.position;
-                PointerInput.Drag(Find(words[1]), to);
+                var dragged = Find(words[1]);
+                if (target.Length == 2) PointerInput.Drag(dragged, new Vector2(float.Parse(target[0]), float.Parse(target[1])));
+                else PointerInput.Drag(dragged, Find(words[2]).transform.position, dragged.transform);
                 StandIn.Frame();
                 return "";
             case "type":

@@ -23,7 +23,8 @@ namespace UnityEngine.EventSystems
         }
 
         // Press on go, move from its world position to toScreenPos in steps (one frame each), release.
-        public static void Drag(GameObject go, Vector2 toScreenPos)
+        // With aim, the pointer is steered so that aim (e.g. the dragged object itself) ends at toScreenPos.
+        public static void Drag(GameObject go, Vector2 toScreenPos, Transform aim = null)
         {
             RequireActive(go);
             var e = NewEvent(go);
@@ -42,7 +43,8 @@ namespace UnityEngine.EventSystems
             for (int i = 1; i <= DragSteps; i++)
             {
                 float k = (float)i / DragSteps;
-                e.position = new Vector2(from.x + (toScreenPos.x - from.x) * k, from.y + (toScreenPos.y - from.y) * k);
+                Vector2 offset = aim == null ? Vector2.zero : (Vector2)aim.position - e.position;
+                e.position = new Vector2(from.x + (toScreenPos.x - from.x) * k, from.y + (toScreenPos.y - from.y) * k) - offset;
                 if (drag != null) Execute<IDragHandler>(drag, h => h.OnDrag(e));
                 StandIn.Frame();
             }
