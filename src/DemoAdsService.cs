@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class DemoAdsService : AdsServiceLike
 {
-    private DemoAdsPlayer _player;
     private int _playingCount;
 
     /// <summary>
@@ -73,17 +71,12 @@ public class DemoAdsService : AdsServiceLike
         Debug.LogFormat("[DemoAds] show {0} for {1}", rewardedVideo ? "rewarded video" : "interstitial", adsEventSource);
         _playingCount++;
         Report(rewardedVideo, AdsActionType.Shown);
-        // 隐藏的 MonoBehaviour 跑协程, 下一帧在主线程结束广告
-        if (_player == null)
-        {
-            _player = new GameObject("DemoAdsPlayer").AddComponent<DemoAdsPlayer>();
-        }
-        _player.StartCoroutine(Finish(rewardedVideo, callback));
+        // Loom 在主线程的下一次 Update 结束广告
+        Loom.RunOnMainThread(() => Finish(rewardedVideo, callback));
     }
 
-    private IEnumerator Finish(bool rewardedVideo, VoidCallback callback)
+    private void Finish(bool rewardedVideo, VoidCallback callback)
     {
-        yield return null;
         _playingCount--;
         if (rewardedVideo)
         {
@@ -99,9 +92,5 @@ public class DemoAdsService : AdsServiceLike
     private static void Report(bool rewardedVideo, AdsActionType actionType)
     {
         StrangeIocUtils.GetContextDispatcher().Dispatch(NotificationType.AdsCommonEvent, new AdsEvent(rewardedVideo, actionType));
-    }
-
-    private class DemoAdsPlayer : MonoBehaviour
-    {
     }
 }
