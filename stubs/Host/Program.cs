@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 
 public static class Program
 {
-    public const string Help = "commands: click PATH | drag PATH X Y | drag PATH ONTO-PATH | type PATH TEXT | key KEYCODE | wait SECONDS | show [PATH] | quit";
+    public const string Help = "commands: click PATH | drag PATH X Y | drag PATH ONTO-PATH | type PATH TEXT | key KEYCODE | focus off|on | wait SECONDS | show [PATH] | quit";
 
     // Options: --data DIR (the persistent data folder, default ./save), --seed N (default 1), --log (engine log on stderr).
     public static int Main(string[] args)
@@ -59,6 +59,10 @@ public static class Program
                 return "";
             case "key":
                 StandIn.KeyDown(Enum.Parse<KeyCode>(words[1], true));
+                StandIn.Frame();
+                return "";
+            case "focus":
+                StandIn.Focus(words[1] == "on");
                 StandIn.Frame();
                 return "";
             case "wait":

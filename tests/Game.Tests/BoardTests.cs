@@ -346,6 +346,24 @@ public class AccessAndSaveTests : BoardPlay
         if (score != null) Assert.That(TextOf(Panel + "/TopCenter/Score"), Is.EqualTo(score));
     }
 
+    // Killed after leaving for another app: losing focus saved the board and the player.
+    [Test]
+    public void LeavingForAnotherAppSavesAndComingBackShowsAnInterstitial()
+    {
+        LoadBoard((3, 2, 2), (3, 4, 2));
+        DealSingle(2);
+        Drop(3, 3);
+        var log = new System.IO.StringWriter();
+        var stderr = System.Console.Error;
+        System.Console.SetError(log);
+        StandIn.LogToConsole = true;
+        try { Run("focus off"); Run("wait 1"); Run("focus on"); Run("wait 1"); }
+        finally { StandIn.LogToConsole = false; System.Console.SetError(stderr); }
+        StringAssert.Contains("[DemoAds] show interstitial for WatchAdGetGift", log.ToString());
+        Scene.Load(dataPath, 2);
+        Assert.That((At(3, 3), Cells, TextOf(Panel + "/TopCenter/Score")), Is.EqualTo((3, 1, "30")));
+    }
+
     [Test]
     public void ARestoredBoardHoldingTheGoalChecksTheNextGoal()
     {
