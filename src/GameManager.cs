@@ -563,11 +563,11 @@ public class GameManager
                 if (StrangeIocUtils.GetInstance<HexagonMissionManager>().GoalValue ==
                     StrangeIocUtils.GetInstance<GameDefManager>().GetAllMissionDef().Last().GoalValue)
                 {
-                    AccessGoalManager.SetLevelUpAndAccessGoal(_goalPos, false, true);
+                    AccessGoalManager.SetLevelUpAndAccessGoal(_goalPos, AccessGoalManager.LevelUpAndAccessGoal.IsLevelUp, true);
                 }
                 else
                 {
-                    AccessGoalManager.SetLevelUpAndAccessGoal(_goalPos, false, false);
+                    AccessGoalManager.SetLevelUpAndAccessGoal(_goalPos, AccessGoalManager.LevelUpAndAccessGoal.IsLevelUp, false);
                 }
             }
             else if (isLevelUp)

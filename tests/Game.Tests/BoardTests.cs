@@ -154,6 +154,22 @@ public class LevelAndMissionTests : BoardPlay
         Assert.That(GameManager.IsMerage, Is.False);
     }
 
+    [Test]
+    public void ALevelUpEarlyInAChainThatEndsOnTheGoalOpensTheLevelUpPanel()
+    {
+        // 2+2+2 levels up (8 + 3 of 10 exp), its 3 joins the 3s into a 4, and that 4 the 4s into the goal 5.
+        Get<HexagonPlayerManager>().UpdateExp(8);
+        LoadBoard((3, 2, 2), (3, 4, 2), (2, 2, 3), (1, 1, 3), (4, 3, 4), (5, 3, 4));
+        DealSingle(2);
+        Drop(3, 3);
+        Run("wait 4");
+        Assert.That(TextOf(LevelUp + "/title/Level"), Is.EqualTo("LV.2"));
+        Run("click " + LevelUp + "/continueBtn");
+        Run("wait 8");
+        Assert.That((Goal, Cells), Is.EqualTo((6, 0)));
+        Assert.That(Piece, Is.Not.Empty);
+    }
+
     // Interstitials start at level 3 (option 1505) and come every 3rd popup (option 1507).
     [TestCase(1, 0), TestCase(3, 0), TestCase(3, 2)]
     public void ALevelUpTogetherWithTheGoalGoesOnToTheNextMissionAfterContinue(int level, int popupsBefore)
