@@ -12,7 +12,6 @@ public class ViewFactory : ViewRegistry
 {
     private class ViewDef
     {
-        public Type type;
         /// <summary>
         /// A Resources path (ViewCfg) or a prefab GameObject (HexagonSetup.viewDefinitions).
         /// </summary>
@@ -35,7 +34,7 @@ public class ViewFactory : ViewRegistry
     /// </summary>
     public void AddViewDef(object name, Type type, object prefabOrLocation)
     {
-        _viewDefs[name] = new ViewDef { type = type, prefabOrLocation = prefabOrLocation };
+        _viewDefs[name] = new ViewDef { prefabOrLocation = prefabOrLocation };
     }
 
     public object GetView(object name)
@@ -47,7 +46,7 @@ public class ViewFactory : ViewRegistry
 
     /// <summary>
     /// Instantiates the panel's prefab under UIRoot, named like the prefab (HexagonGamePanel is
-    /// looked up by that name), and adds the view type when the prefab lacks it. Returns null when
+    /// looked up by that name), and returns the view it carries. Returns null when
     /// the key has no definition or the prefab is missing.
     /// </summary>
     public View CreateView(object name)
@@ -70,14 +69,7 @@ public class ViewFactory : ViewRegistry
         }
         var go = Object.Instantiate(prefab, GameObject.Find("UIRoot").transform);
         go.name = prefab.name;
-        // HexagonViewDef.type is null when its type name does not resolve; the prefab's own view is
-        // used then.
-        var type = def.type ?? typeof(View);
         var view = go.GetComponent<View>();
-        if (view == null || !type.IsInstanceOfType(view))
-        {
-            view = (View)go.AddComponent(type);
-        }
         _views[name] = view;
         return view;
     }

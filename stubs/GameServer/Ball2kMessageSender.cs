@@ -17,6 +17,9 @@ public class Ball2kMessageSender {
     private readonly List<PsRedGiftGemOrder> _orders = new List<PsRedGiftGemOrder>();
     private readonly List<PsSocialUserConnection> _connections = new List<PsSocialUserConnection>();
 
+    /// <summary>The GPV game options this server sends, by option id; a caller may change them.</summary>
+    public readonly Dictionary<string, string> gpvOptions = new Dictionary<string, string> { { "1601", "1" } };
+
     /// <summary>Where the server would be; recorded only.</summary>
     public string serverAddress { get; set; }
 
@@ -114,9 +117,11 @@ public class Ball2kMessageSender {
 
     public void SendMessage(object message) {
         if (message is CsSystemGetGpvGameOptions) {
-            Reply(new ScSystemGetGpvGameOptions {
-                items = new List<PsGpvGameOption> { new PsGpvGameOption { optionId = "1601", value1 = "1" } }
-            });
+            List<PsGpvGameOption> items = new List<PsGpvGameOption>();
+            foreach (KeyValuePair<string, string> option in gpvOptions) {
+                items.Add(new PsGpvGameOption { optionId = option.Key, value1 = option.Value });
+            }
+            Reply(new ScSystemGetGpvGameOptions { items = items });
         } else if (message is CsRedGiftExchange exchange) {
             Exchange(exchange);
         } else if (message is CsAccountConnectSocial connect) {

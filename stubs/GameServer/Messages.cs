@@ -97,6 +97,5 @@ public class PsGpvGameOption {
 namespace v2 {
     /// <summary>The RedGift views import this protocol package; nothing in it is named by the code.</summary>
     public static class ProtocolVersion {
-        public const int value = 2;
     }
 }

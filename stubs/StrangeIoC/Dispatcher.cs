@@ -20,7 +20,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
     public interface IEvent
     {
         object type { get; set; }
-        IEventDispatcher target { get; set; }
         object data { get; set; }
     }
 
@@ -29,7 +28,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
         void AddListener(object evt, EventCallback callback);
         void AddListener(object evt, EmptyCallback callback);
         void RemoveListener(object evt, EventCallback callback);
-        void RemoveListener(object evt, EmptyCallback callback);
     }
 }
 
@@ -38,7 +36,6 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
     internal sealed class TmEvent : IEvent
     {
         public object type { get; set; }
-        public IEventDispatcher target { get; set; }
         public object data { get; set; }
     }
 
@@ -54,13 +51,12 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
         public void AddListener(object evt, EventCallback callback) { Add(evt, callback); }
         public void AddListener(object evt, EmptyCallback callback) { Add(evt, callback); }
         public void RemoveListener(object evt, EventCallback callback) { Remove(evt, callback); }
-        public void RemoveListener(object evt, EmptyCallback callback) { Remove(evt, callback); }
 
         public void Dispatch(object eventType) { Dispatch(eventType, null); }
 
         public void Dispatch(object eventType, object data)
         {
-            var e = new TmEvent { type = eventType, target = this, data = data };
+            var e = new TmEvent { type = eventType, data = data };
             trigger?.Invoke(e);
             if (!_listeners.TryGetValue(eventType, out var list)) return;
             // A copy, so listeners may add or remove listeners while this event is delivered.

@@ -14,12 +14,9 @@ namespace strange.extensions.injector.api
 
     public interface IInjectionBinder
     {
-        IInjector injector { get; }
         InjectionBinding Bind<T>();
         T GetInstance<T>();
         T GetInstance<T>(object name);
-        object GetInstance(Type type);
-        object GetInstance(Type type, object name);
     }
 }
 
@@ -47,8 +44,6 @@ namespace strange.extensions.injector.impl
         // Bound instances (values and singletons) are injected once, even when bound under several keys.
         private readonly HashSet<object> _injected = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
-        public IInjector injector { get { return this; } }
-
         public InjectionBinding Bind<T>()
         {
             var b = new InjectionBinding { key = typeof(T), type = typeof(T) };
@@ -58,9 +53,8 @@ namespace strange.extensions.injector.impl
 
         public T GetInstance<T>() { return (T)GetInstance(typeof(T), null); }
         public T GetInstance<T>(object name) { return (T)GetInstance(typeof(T), name); }
-        public object GetInstance(Type type) { return GetInstance(type, null); }
 
-        public object GetInstance(Type type, object name)
+        private object GetInstance(Type type, object name)
         {
             // The last binding for a key wins.
             var b = _bindings.FindLast(x => x.key == type && Equals(x.name, name));

@@ -26,7 +26,6 @@ namespace UnityEngine
         {
             foreach (var c in StandIn.coroutines) if (c.owner == this && c.root == routine) c.done = true;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
 
         public void Invoke(string methodName, float time) => StandIn.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => StandIn.AddInvoke(this, methodName, time, repeatRate);

@@ -173,7 +173,6 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();

@@ -9,9 +9,6 @@ namespace UnityEngine
     {
         public static float time => StandIn.frame * StandIn.Step;
         public static float deltaTime => StandIn.Step;
-        public static float unscaledTime => time;
-        public static float realtimeSinceStartup => time;
-        public static int frameCount => StandIn.frame;
     }
 
     public enum KeyCode

@@ -24,7 +24,6 @@ namespace UnityEngine
             set => le = _parent == null ? value : value - _parent.eulerAngles;
         }
         public Quaternion localRotation { get => Quaternion.Euler(le); set => le = value.eulerAngles; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
         public Vector3 up
         {
             get { double a = eulerAngles.z * Math.PI / 180; return new Vector3((float)-Math.Sin(a), (float)Math.Cos(a), 0); }

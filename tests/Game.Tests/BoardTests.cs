@@ -369,13 +369,7 @@ public class AccessAndSaveTests : BoardPlay
         LoadBoard((3, 2, 2), (3, 4, 2));
         DealSingle(2);
         Drop(3, 3);
-        var log = new System.IO.StringWriter();
-        var stderr = System.Console.Error;
-        System.Console.SetError(log);
-        StandIn.LogToConsole = true;
-        try { Run("focus off"); Run("wait 1"); Run("focus on"); Run("wait 1"); }
-        finally { StandIn.LogToConsole = false; System.Console.SetError(stderr); }
-        StringAssert.Contains("[DemoAds] show interstitial for WatchAdGetGift", log.ToString());
+        StringAssert.Contains("[DemoAds] show interstitial for WatchAdGetGift", LogOf("focus off", "wait 1", "focus on", "wait 1"));
         Scene.Load(dataPath, 2);
         Assert.That((At(3, 3), Cells, TextOf(Panel + "/TopCenter/Score")), Is.EqualTo((3, 1, "30")));
     }
@@ -401,7 +395,7 @@ public class PanelAndGmTests : BoardPlay
         Run("click " + Bottom + "/FullLevelButton");
         const string Box = "FullLevelUI/ScreenAdaption_FullLevelNowCoinUI_Center";
         Assert.That(TextOf(Box + "/NowCoinText"), Is.EqualTo("满级可领取1000金币"));
-        Run("click " + Box + "/GetBtn");
+        StringAssert.Contains("[Toast] 尚未满级，继续努力", LogOf("click " + Box + "/GetBtn"));
         Assert.That(TextOf(Panel + "/TopRight/CoinGroup/CoinText"), Is.EqualTo("0"));
         Run("click " + Box + "/GoOnBtn");
         Assert.That(Shown("FullLevelUI"), Is.False);

@@ -41,6 +41,18 @@ public abstract class Play
 
     protected static string Run(string command) => Program.Run(command);
 
+    // What the game logs while the commands run.
+    protected static string LogOf(params string[] commands)
+    {
+        var stderr = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
+        StandIn.LogToConsole = true;
+        try { foreach (var command in commands) Run(command); }
+        finally { StandIn.LogToConsole = false; Console.SetError(stderr); }
+        return log.ToString();
+    }
+
     protected static GameObject Find(string path) => Program.Find(path);
 
     protected static string TextOf(string path) => Find(path).GetComponent<UnityEngine.UI.Text>().text;

@@ -5,7 +5,7 @@ using NUnit.Framework;
 using RedGift;
 using UnityEngine;
 
-// Red gift jobs played through the Host's commands: packets (J16), exchange and history (J17), WeChat (J18), remote switch (J29).
+// Red gift jobs played through the Host's commands: packets, exchange and history, WeChat binding, and the remote switch.
 public class RedGiftTests : Play
 {
     const string Gem = "RedGift/ExchangeGemView/";
@@ -192,14 +192,16 @@ public class RedGiftTests : Play
     }
 
     [Test]
-    public void RemoteOptionsAfterSignInKeepTheGiftOnAndTheLocalOptions()
+    public void RemoteOptionsAfterSignInTurnTheGiftOffAndKeepTheLocalOptions()
     {
+        StrangeIocUtils.GetInstance<Ball2kMessageSender>().gpvOptions["1601"] = "0";
+        Assert.IsTrue(Shown("HexagonGamePanel/BottomCenter/RedGiftButton"), "the local option shows the gift");
         Run("wait 4");
-        Assert.AreEqual(1, StrangeIocUtils.GetInstance<IGpvOptionManager>().GetValue<int>("1601"));
         var options = StrangeIocUtils.GetInstance<GameDefManager>();
-        Assert.AreEqual(1, options.GetGameOptionInt(1601));
+        Assert.AreEqual(0, options.GetGameOptionInt(1601));
         Assert.AreEqual(2, options.GetGameOptionInt(1508), "an option the server does not send keeps its local value");
-        Assert.IsTrue(Shown("HexagonGamePanel/BottomCenter/RedGiftButton"));
+        foreach (var button in new[] { "RedGiftButton", "WheelButton", "FullLevelButton" })
+            Assert.IsFalse(Shown("HexagonGamePanel/BottomCenter/" + button), button);
     }
 
     [Test]

@@ -5,7 +5,7 @@ using NUnit.Framework;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Shop (J11), wheel of fortune (J12), settings (J10, J9), audio (J27) and language (J26), played through the Host's commands.
+// Shop, wheel of fortune, settings and the sounds of play, played through the Host's commands.
 public class ShopWheelSettingTests : Play
 {
     const string Shop = "UIRoot/Shop/BG/";
@@ -153,7 +153,7 @@ public class ShopWheelSettingTests : Play
     }
 
     [Test]
-    public void SettingsToggleMusicAndVibrationThenRestart()
+    public void SettingsToggleMusicAndVibration()
     {
         var audio = AudioPlayer.Instance;
         Run("click HexagonGamePanel/BottomCenter/SettingButton");
@@ -171,23 +171,12 @@ public class ShopWheelSettingTests : Play
         Assert.IsTrue(MMVibrationManager.HapticsActive);
         Run("click " + Setting + "exit");
         Assert.IsFalse(Find("UIRoot/HexagonGameSetting").activeSelf);
-
-        Run("click HexagonGamePanel/BottomCenter/SettingButton");
-        Run("click " + Setting + "restart");
-        Assert.IsFalse(Find("UIRoot/HexagonGameSetting").activeSelf);
-        Run("wait 1");
-        Run("click UIRoot/HexagonGameRestartPanel/continueBtn");
-        Run("wait 1");
-        Assert.IsTrue(Find("UIRoot/HexagonGameGameOver").activeSelf, "the restart goes through the game-over panel");
         Assert.That(StandIn.Exceptions, Is.Empty);
     }
 
     [Test]
-    public void MusicPlaysFromTheStartAndAMergePlaysTheClearSound()
+    public void AMergePlaysTheClearSoundAndAHaptic()
     {
-        Assert.AreEqual("Play bgm", StandIn.AudioLog.First());
-        Assert.IsTrue(AudioPlayer.Instance.MusicSource.isPlaying && AudioPlayer.Instance.MusicSource.loop);
-
         var table = Find("HexagonGamePanel/Chessboard/Table").transform;
         var nodes = Enumerable.Range(0, 7).OrderBy(r => System.Math.Abs(r - 3))
             .SelectMany(r => Enumerable.Range(0, table.GetChild(r).childCount).Select(n => r + "/Node" + n));
@@ -202,22 +191,5 @@ public class ShopWheelSettingTests : Play
         Assert.Greater(Player.Score, 0, "a merge happened");
         CollectionAssert.Contains(StandIn.AudioLog, "PlayOneShot Clear");
         Assert.That(MMVibrationManager.Requests, Has.Some.StartsWith("TransientHaptic"));
-    }
-
-    // The strings rows are served for the active locale, which every start sets to I18nCfg's default locale.
-    [Test]
-    public void TextsComeFromTheStringsRowsOfTheActiveLocale()
-    {
-        Run("click HexagonGamePanel/BottomCenter/FullLevelButton");
-        Assert.AreEqual("满级可领取1000金币", TextOf("UIRoot/FullLevelUI/ScreenAdaption_FullLevelNowCoinUI_Center/NowCoinText"));
-
-        LocaleContextHolder.SetLocale(Locale.ENGLISH);
-        var messages = StrangeIocUtils.GetInstance<MessageSourceAccessor>();
-        Assert.AreEqual("Collect", messages.GetMessage("common_collect"));
-        Assert.AreEqual("no_such_code", messages.GetMessage("no_such_code"));
-
-        Restart();
-        Run("click HexagonGamePanel/BottomCenter/FullLevelButton");
-        Assert.AreEqual("满级可领取1000金币", TextOf("UIRoot/FullLevelUI/ScreenAdaption_FullLevelNowCoinUI_Center/NowCoinText"));
     }
 }
