@@ -361,6 +361,7 @@ public class HexagonGameView : Panel
             CreateCellGroup();
         }
         GoalCell.gameObject.SetActive(true);
+        GoalCell.transform.parent.GetComponent<Image>().enabled = true;
         // With the GM mode on, the max value goes back to the id of the first mission definition.
         if (HexagonSetup._isGMOpen)
         {
@@ -477,7 +478,7 @@ public class HexagonGameView : Panel
             var path = new[] {
                                  copyCat.transform.position,
                                  new Vector3(toGoalMidX, copyCat.transform.position.y + subDisY * 0.75f,GoalCell.transform.position.z - 100)
-                                 ,new Vector3(GoalCell.transform.position.x + subDisX > 0 ? UnityEngine.Random.Range(-150,0) : UnityEngine.Random.Range(0,150),
+                                 ,new Vector3(GoalCell.transform.position.x + (subDisX > 0 ? UnityEngine.Random.Range(-150,0) : UnityEngine.Random.Range(0,150)),
                                  GoalCell.transform.position.y + UnityEngine.Random.Range(-150,150),
                                  GoalCell.transform.position.z - 100)
                              };
@@ -541,6 +542,7 @@ public class HexagonGameView : Panel
                                  HammerSelectBgPrefab.transform.DOScale(1.05f, 1.5f).OnComplete(() =>
                                  {
                                      GoalCell.gameObject.SetActive(true);
+                                     GoalCell.transform.parent.GetComponent<Image>().enabled = true;
                                      GoalCell.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
                                      GoalCell.transform.DOScale(Vector3.one, 0.4f).SetEase(Ease.OutBack);
                                      GoalCell.GetComponent<CellView>().SetNumber(accessMission.GoalValue, true);
@@ -611,6 +613,7 @@ public class HexagonGameView : Panel
                                  HammerSelectBgPrefab.transform.DOScale(1.05f, 1.5f).OnComplete(() =>
                                  {
                                      GoalCell.gameObject.SetActive(true);
+                                     GoalCell.transform.parent.GetComponent<Image>().enabled = true;
                                      GoalCell.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
                                      GoalCell.transform.DOScale(Vector3.one, 0.6f).SetEase(Ease.OutBack);
                                      // On the last mission, the goal shown is the one for the

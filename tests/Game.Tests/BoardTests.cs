@@ -149,6 +149,7 @@ public class LevelAndMissionTests : BoardPlay
         Drop(3, 3);
         Run("wait 4");
         Assert.That(Goal, Is.EqualTo(6));
+        Assert.That(Find(Panel + "/TopCenter/Goal").GetComponent<UnityEngine.UI.Image>().enabled, Is.True, "the goal frame is back");
         Assert.That(Cells, Is.Zero);
         Assert.That(Piece, Is.Not.Empty);
         Assert.That(GameManager.IsMerage, Is.False);
