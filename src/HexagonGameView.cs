@@ -1030,7 +1030,7 @@ public class HexagonGameView : Panel
         sequence2.Append(BG.DOLocalMove(positions[7], times[7]).SetEase(Ease.Linear));
         sequence2.Append(BG.DOLocalMove(positions[8], times[8]).SetEase(Ease.Linear));
         sequence2.Append(BG.DOLocalMove(positions[9], times[9]).SetEase(Ease.Linear));
-        sequence.Append(chessboard.DOLocalMove(Vector3.zero, 0.1f));
+        sequence2.Append(BG.DOLocalMove(Vector3.zero, 0.1f));
         MMVibrationManager.TransientHaptic(0.5f, 0.05f);
     }
 

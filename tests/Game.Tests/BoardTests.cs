@@ -244,6 +244,8 @@ public class ToolTests : BoardPlay
         Run("click " + CellBg(3, 3));
         Run("wait 3");
         Assert.That((At(0, 0), At(6, 3), Cells), Is.EqualTo((0, 0, 1)));
+        Assert.That((Find(Panel + "/Bg").transform.localPosition, Find(Panel + "/Chessboard").transform.localPosition),
+            Is.EqualTo((Vector3.zero, new Vector3(0, 10, 0))), "the shake ends with the background and the board at rest");
     }
 }
 
