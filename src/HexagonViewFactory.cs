@@ -37,6 +37,7 @@ public class HexagonViewFactory
         cellGroupPrefab = setup.cellGroupPrefab;
 
         bgTextures = setup.colorSkins;
+        numTextures = setup.colorSkins;
         numSprite = setup.numberSprite;
 
         _chessboardNodePrefab = setup.chessboardNodePrefab;
