@@ -603,7 +603,7 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
     
     public void BackToOrginalPosition()
     {
-        transform.position = OrginalAnchorPosition;
+        GetComponent<RectTransform>().anchoredPosition = OrginalAnchorPosition;
     }
 
     #region 数据

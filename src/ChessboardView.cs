@@ -36,9 +36,9 @@ public class ChessboardView : MonoBehaviour
                 var position = GetNodePos(rowIndex, colIndex);
                 GameObject chessboardNode = Instantiate(_hexagonViewFactory.chessboardNodePrefab);
                 chessboardNode.transform.localPosition = position;
-                // Position is set before parenting, so it is interpreted in world space until the
-                // parent is assigned.
-                chessboardNode.transform.parent = _table.transform;
+                // Parented without keeping the world position, so the position set above stays
+                // the node's offset inside the table.
+                chessboardNode.transform.SetParent(_table.transform, false);
             }
         }
     }

@@ -39,9 +39,7 @@ public class Slot : MonoBehaviour
     {
         get
         {
-            // localPosition is transformed by the node's own transform, so the result is offset by
-            // the local position a second time.
-            return GetComponent<RectTransform>().TransformPoint(GetComponent<RectTransform>().localPosition);
+            return transform.position;
         }
     }
 
