@@ -868,8 +868,8 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
 
     /// <summary>
     /// Same flight as RocketFly, but it flies a newly created airplane prefab instead of the tile's
-    /// own image, so more than one flight can run at once. The copy is only deactivated at the end,
-    /// not destroyed.
+    /// own image, so more than one flight can run at once. The copy is hidden and destroyed at the
+    /// end.
     /// </summary>
     public void SecondRocketFly(RectTransform targetRectTr,System.Action animationCallBack)
     {
@@ -963,6 +963,7 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
                     GameManager.AdPlaneButton.enabled = true;
                 }
                 CopyAirPlane.gameObject.SetActive(false);
+                Destroy(CopyAirPlane);
                 animationCallBack.Invoke();
             }));
         }));
@@ -1073,11 +1074,11 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
         float beginAngle=Vector3.Angle(_airplaneImage.transform.up, origalFinalRot);
         Vector3 middlePoint=CalculatePos(dir, _airplaneImage.transform.position, targetRectTr.transform.position);
          Vector3 middlePath = middlePoint - _airplaneImage.transform.position;
-        float middleAngle = Vector3.Angle(middlePoint+Vector3.up, middlePath);
+        float middleAngle = Vector3.Angle(Vector3.up, middlePath);
         
         
         Vector3 pointerPath = targetRectTr.transform.position - middlePoint;
-        float lastAngle = Vector3.Angle(middlePoint + Vector3.up, pointerPath);
+        float lastAngle = Vector3.Angle(Vector3.up, pointerPath);
         
         Sequence rotateSeq = DOTween.Sequence();
         rotateSeq.AppendInterval(0.3f);
