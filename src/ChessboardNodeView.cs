@@ -52,12 +52,12 @@ public class ChessboardNodeView : MonoBehaviour
     }
     
     /// <summary>
-    /// Leaving any trigger clears the stored collider and sets highlight true, which only marks
-    /// visuals for a deferred update.
+    /// Leaving any trigger clears the stored collider and the highlight, which only marks visuals
+    /// for a deferred update.
     /// </summary>
     public void OnTriggerExit2D(Collider2D col)
     {
         _collider = null;
-        highlight = true;
+        highlight = false;
     }
 }
