@@ -46,17 +46,21 @@ public class HexagonGameAccessPanel : Panel
         // 0.1s, then the button pops in over 0.3s.
         title.DOLocalMoveY(-350, 0.5f).OnComplete(() =>
         {
+            // ResetPanel hid the text when the panel last closed.
+            title.GetChild(0).gameObject.SetActive(true);
             title.GetChild(0).GetComponent<Text>().DOColor(new Color(1, 231/255f, 0), 0.1f);
             title.GetChild(0).DOLocalMoveX(0, 0.1f).OnComplete(() =>
             {
                 continueBtn.gameObject.SetActive(true);
                 continueBtn.localScale = Vector3.zero;
+                // The pulse of the last showing is stopped, so it can't fight this scale-in.
+                continueBtn.DOKill();
                 continueBtn.DOScale(Vector3.one, 0.3f).OnComplete(() =>
                 {
                     // The button then pulses between scale 1 and 0.9 each second indefinitely.
                     continueBtn.DOScale(0.9f, 1f).SetLoops(-1, LoopType.Yoyo);
-                    // A listener is added on every ShowPage call and never removed, so repeated
-                    // showings stack handlers on one click.
+                    // Cleared first, so repeated showings don't stack handlers on one click.
+                    continueBtn.GetComponent<Button>().onClick.RemoveAllListeners();
                     continueBtn.GetComponent<Button>().onClick.AddListener(() =>
                     {
                         // 切换到默认正常渲染

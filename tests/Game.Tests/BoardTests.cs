@@ -60,6 +60,16 @@ public abstract class BoardPlay : Play
     }
 
     protected static int Goal => Find(Panel + "/TopCenter/Goal/GoalCell").GetComponent<CellView>().num;
+
+    // Runs the popup's showing to where its continue button starts to pop in (scale zero), then one frame more:
+    // the scale the button has grown to from zero.
+    protected static float PopInAFrameOn(string popup)
+    {
+        var button = Find(popup + "/continueBtn").transform;
+        for (int i = 0; i < 150 && !(button.gameObject.activeInHierarchy && button.localScale.x == 0); i++) StandIn.Frame();
+        StandIn.Frame();
+        return button.localScale.x;
+    }
 }
 
 public class PlaceAndMergeTests : BoardPlay
@@ -325,6 +335,23 @@ public class AccessAndSaveTests : BoardPlay
         Assert.That((Cells, TextOf(Panel + "/TopCenter/Score"), Goal), Is.EqualTo((0, "300", 5)));
         Assert.That(Piece, Is.Not.Empty);
         Assert.That(GameManager.IsMerage, Is.False);
+    }
+
+    [Test]
+    public void ClearingTheGameAgainShowsTheBoxPanelAfreshAndContinueRestartsOnce()
+    {
+        Run("key A");
+        Run("wait 2");
+        Run("click " + Access + "/continueBtn");
+        Run("wait 2");
+        Run("key A");
+        Assert.That(PopInAFrameOn(Access), Is.LessThan(0.5f), "the button pops in from zero");
+        Assert.That(Shown(Access + "/title/Text"), Is.True, "the title shown again");
+        Run("wait 1");
+        string log = LogOf("click " + Access + "/continueBtn", "wait 2");
+        Assert.That(log.Split("游戏重新开始").Length - 1, Is.EqualTo(1), "one restart");
+        Assert.That((Cells, Goal), Is.EqualTo((0, 5)));
+        Assert.That(Piece, Is.Not.Empty);
     }
 
     [Test]
