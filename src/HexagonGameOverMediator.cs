@@ -18,12 +18,14 @@ public class HexagonGameOverMediator : BasedMediator
     }
 
     /// <summary>
-    /// Hides the native ad and panel before restarting; the false payload marks a restart from game
-    /// over.
+    /// Hides the native ad and panel and undoes ShowPage's camera effect and red package hiding
+    /// before restarting; the false payload marks a restart from game over.
     /// </summary>
     public void OnRestartBtnClick()
     {
         StrangeIocUtils.GetInstance<GameManager>().dispatcher.Dispatch(RedGift.RedGiftEvents.NativeAdHideReq);
+        StrangeIocUtils.GetInstance<GameManager>().ChangeCameraRenderEffect();
+        StrangeIocUtils.GetInstance<GameManager>().SetFlyingRedPackageScale(1);
         view.ResetPanel();
         StrangeIocUtils.GetInstance<PopupMediator>().HidePanel(PanelKeys.HexagonGameOver);
         StrangeIocUtils.GetInstance<GameManager>().dispatcher.Dispatch(GameEventType.GameReStart,false);

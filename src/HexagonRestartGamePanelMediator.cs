@@ -16,11 +16,14 @@ public class HexagonRestartGamePanelMediator : BasedMediator
     }
 
     /// <summary>
-    /// Closing through the close button hides the native ad and panel without dispatching GameFail.
+    /// Closing through the close button hides the native ad and panel and undoes ShowPage's camera
+    /// effect and red package hiding, without dispatching GameFail.
     /// </summary>
     private void OnCloseEvent(IEvent payload)
     {
         StrangeIocUtils.GetInstance<GameManager>().dispatcher.Dispatch(RedGift.RedGiftEvents.NativeAdHideReq);
+        StrangeIocUtils.GetInstance<GameManager>().ChangeCameraRenderEffect();
+        StrangeIocUtils.GetInstance<GameManager>().SetFlyingRedPackageScale(1);
         StrangeIocUtils.GetInstance<PopupMediator>().HidePanel(PanelKeys.RestartGame);
     }
 

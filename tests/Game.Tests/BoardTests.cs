@@ -295,6 +295,13 @@ public class GameOverTests : BoardPlay
         Assert.That(Piece, Is.Not.Empty);
     }
 
+    // A closed popup leaves the board as it was: all layers drawn, the flying red gift shown.
+    static void AssertBoardUncovered()
+    {
+        Assert.That(Camera.main.cullingMask, Is.EqualTo(-1));
+        Assert.That(Find("RedGift/FlyRedGift/CircleBtn").transform.localScale.x, Is.EqualTo(1f));
+    }
+
     [Test]
     public void RestartFromTheSettingsGoesThroughTheGameOverPanel()
     {
@@ -304,6 +311,7 @@ public class GameOverTests : BoardPlay
         Run("wait 1");
         Run("click HexagonGameRestartPanel/closeBtn");
         Assert.That(Shown("HexagonGameRestartPanel"), Is.False);
+        AssertBoardUncovered();
         Run("click " + Bottom + "/SettingButton");
         Run("click HexagonGameSetting/BG/restart");
         Run("wait 1");
@@ -312,6 +320,7 @@ public class GameOverTests : BoardPlay
         Run("click " + Over + "/restart");
         Run("wait 1");
         Assert.That(Cells, Is.Zero);
+        AssertBoardUncovered();
     }
 }
 
