@@ -50,10 +50,11 @@ public class HexagonLevelUpView : Panel
             {
                 continueBtn.gameObject.SetActive(true);
                 continueBtn.localScale = Vector3.zero;
+                // The pulse of the last show is killed, so it can't fight this scale-in.
+                continueBtn.DOKill();
                 continueBtn.DOScale(Vector3.one, 0.3f).OnComplete(() =>
                 {
-                    // Endless yoyo pulse; it is not killed here, so the next show rescales the
-                    // button from zero while it may still run.
+                    // Endless yoyo pulse; the next show kills it before the button pops in again.
                     continueBtn.DOScale(0.9f, 1.0f).SetLoops(-1, LoopType.Yoyo);
                     // Cleared first because this chain runs on every show and would otherwise
                     // stack one handler per popup.

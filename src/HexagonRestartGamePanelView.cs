@@ -44,6 +44,8 @@ public class HexagonRestartGamePanelView : Panel
             continueBtn.gameObject.SetActive(true);
             continueBtn.localScale = Vector3.zero;
             closeButton.gameObject.SetActive(true);
+            // The pulse of the last show is killed, so it can't fight this scale-in.
+            continueBtn.DOKill();
             continueBtn.DOScale(Vector3.one, 0.3f).OnComplete(() =>
             {
                 continueBtn.DOScale(0.9f, 1.0f).SetLoops(-1, LoopType.Yoyo);

@@ -46,12 +46,12 @@ public abstract class BoardPlay : Play
     }
 
     // Drags the piece so that its first cell lands on the slot (the piece rides 80 units above the pointer).
-    protected static void Drop(int row, int col)
+    protected static void Drop(int row, int col, float wait = 4)
     {
         var slot = Find(Node(row, col)).transform.position;
         var first = Find(Tray).GetComponentsInChildren<CellView>()[0].transform.localPosition;
         Run($"drag {PiecePath} {slot.x - first.x} {slot.y - first.y - 80}");
-        Run("wait 4");
+        Run("wait " + wait);
     }
 
     protected static bool Shown(string path)
@@ -65,10 +65,10 @@ public abstract class BoardPlay : Play
     // the scale the button has grown to from zero.
     protected static float PopInAFrameOn(string popup)
     {
-        var button = Find(popup + "/continueBtn").transform;
-        for (int i = 0; i < 150 && !(button.gameObject.activeInHierarchy && button.localScale.x == 0); i++) StandIn.Frame();
+        for (int i = 0; i < 150 && !(Shown(popup + "/continueBtn") && Find(popup + "/continueBtn").transform.localScale.x == 0); i++)
+            StandIn.Frame();
         StandIn.Frame();
-        return button.localScale.x;
+        return Find(popup + "/continueBtn").transform.localScale.x;
     }
 }
 
@@ -149,6 +149,23 @@ public class LevelAndMissionTests : BoardPlay
         Assert.That(Shown(LevelUp), Is.False);
         Assert.That(TextOf(Panel + "/TopLeft/BeginLevel"), Is.EqualTo("2"));
         Assert.That(Piece, Is.Not.Empty);
+    }
+
+    [Test]
+    public void TheLevelUpPanelShownAgainPopsItsButtonInFromZero()
+    {
+        Get<HexagonPlayerManager>().UpdateExp(8);
+        LoadBoard((3, 2, 2), (3, 4, 2));
+        DealSingle(2);
+        Drop(3, 3);
+        Run("click " + LevelUp + "/continueBtn");
+        Run("wait 1");
+        Get<HexagonPlayerManager>().UpdateExp(18);
+        LoadBoard((3, 2, 2), (3, 4, 2));
+        DealSingle(2);
+        Drop(3, 3, 0);
+        Assert.That(PopInAFrameOn(LevelUp), Is.LessThan(0.5f), "the button pops in from zero");
+        Assert.That(TextOf(LevelUp + "/title/Level"), Is.EqualTo("LV.3"));
     }
 
     [Test]
@@ -314,6 +331,7 @@ public class GameOverTests : BoardPlay
         AssertBoardUncovered();
         Run("click " + Bottom + "/SettingButton");
         Run("click HexagonGameSetting/BG/restart");
+        Assert.That(PopInAFrameOn("HexagonGameRestartPanel"), Is.LessThan(0.5f), "the button pops in from zero");
         Run("wait 1");
         Run("click HexagonGameRestartPanel/continueBtn");
         Run("wait 1");
