@@ -383,10 +383,11 @@ public class HexagonShopView : Panel
         }
         totalSelectBG = null;
         // ItemIndex always points one past the last item shown. Going forward it is the start of
-        // the next page. Going back from the last, partial page it drops that page's size and then
-        // 6 more. Otherwise it drops 12. Example with 14 items, after the page 12–13: 14 − 14 % 6
-        // − 6 = 6, so items 6–11 show. After the page 6–11: 12 − 12 = 0.
-        int tIndex = (isForward) ? (ItemIndex) : (ItemIndex == SkinItemList.Count ? ItemIndex - SkinItemList.Count % 6 - 6 : ItemIndex - 12);
+        // the next page. Going back from the last page it drops that page's size (1 to 6) and then
+        // 6 more. Otherwise it drops 12. Example with 14 items, after the page 12–13: 14 − (13 % 6
+        // + 1) − 6 = 6, so items 6–11 show. After the page 6–11: 12 − 12 = 0. With 12 items, after
+        // the page 6–11: 12 − (11 % 6 + 1) − 6 = 0.
+        int tIndex = (isForward) ? (ItemIndex) : (ItemIndex == SkinItemList.Count ? ItemIndex - ((SkinItemList.Count - 1) % 6 + 1) - 6 : ItemIndex - 12);
         ItemIndex = tIndex;
 
         // Going forward past the end wraps to the first page, and a negative result is clamped to
@@ -472,10 +473,11 @@ public class HexagonShopView : Panel
         {
             HideChouJiangBtn();
         }
-        else
+        else if (ShopPrice.Where(n => n.BuyCount == ChouJiangCount + 1).FirstOrDefault() != null)
         {
             // BuyCount is the 1-based number of a draw, so the next price is looked up at
-            // ChouJiangCount + 1. After 3 draws, this finds the entry with BuyCount 4.
+            // ChouJiangCount + 1. After 3 draws, this finds the entry with BuyCount 4. Without an
+            // entry the text stays, and ChouJiangBtnStateCheck turns the button off after the draw.
             ChouJiangCostText.text = ShopPrice.Where(n => n.BuyCount == ChouJiangCount + 1).FirstOrDefault().Price.ToString();
         }
 
