@@ -41,8 +41,8 @@ public class GameDefManagerTest : MonoBehaviour
             gb.transform.localScale=Vector3.one;
             gb.transform.SetParent(Canvas.transform);
             Button b = gb.GetComponent<Button>();
-            // Find("Text") looks for a child named Text, which a GameObject created with only
-            // these components does not have, so this line needs such a child to exist.
+            // The label is a child named Text, made here since a new GameObject has no children.
+            new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(gb.transform);
             Text tx = b.transform.Find("Text").GetComponent<Text>();
             tx.text = "TestMission";
             b.onClick.AddListener(TestGetMissionStartBall);
@@ -67,8 +67,10 @@ public class GameDefManagerTest : MonoBehaviour
         int strideY = 60;
         int w = 150;
         int h = 50;
-        // The result is ignored, so this button does nothing when clicked.
-        GUI.Button(new Rect(x += strideX, y += strideY, w, h), "env");
+        if (GUI.Button(new Rect(x += strideX, y += strideY, w, h), "env"))
+        {
+            TestEnv();
+        }
         if (GUI.Button(new Rect(x += strideX, y += strideY, w, h), "sdk"))
         {
             StrangeIocUtils.GetInstance<SdkManager>().ReportLogin();
