@@ -125,6 +125,7 @@ public class HexagonGameOverView : Panel
 	{
 		title.transform.localPosition = new Vector3(0, 100, 0);
 		title.transform.GetChild(0).gameObject.SetActive(false);
+		title.transform.GetChild(1).gameObject.SetActive(false);
 		continueBtn.localScale = Vector3.zero;
 		restart.localScale = Vector3.zero;
 		continueBtn.gameObject.SetActive(false);
