@@ -183,9 +183,9 @@ public class HexagonWheelOfFortuneView : Panel
             GetItemList();
         }
         
-        // Spins are locked once the count reaches the daily limit minus one, and a count beyond
-        // that is not locked.
-        if(PlayerPrefs.HasKey(ChouJiangCount) && PlayerPrefs.GetInt(ChouJiangCount) == int.Parse(meirichoujiangcishu) - 1)
+        // Spins are locked once the count reaches the daily limit, or is beyond it after the limit
+        // was lowered.
+        if(PlayerPrefs.HasKey(ChouJiangCount) && PlayerPrefs.GetInt(ChouJiangCount) >= int.Parse(meirichoujiangcishu))
         {
           
             choujiangBtn.GetComponent<Image>().enabled = false;
@@ -397,9 +397,8 @@ public class HexagonWheelOfFortuneView : Panel
         choujiangBtn.transform.Find("video").gameObject.SetActive(false);
         for (int i = 0; i < daojishi; i++)
         {
-            // The text shows one digit after "0", so a countdown of 10 or more prints three
-            // digits.
-            choujiangBtn.transform.Find("text").GetComponent<Text>().text = "00 ：0" + (daojishi - i);
+            // Minutes and seconds, two digits each.
+            choujiangBtn.transform.Find("text").GetComponent<Text>().text = ((daojishi - i) / 60).ToString("00") + " ：" + ((daojishi - i) % 60).ToString("00");
             choujiangBtn.transform.Find("text").localPosition = new Vector3(0, 15, 0);
             yield return new WaitForSeconds(1);
         }
