@@ -341,17 +341,12 @@ public class GameManager
             && ActiveAirPlaneCheck(_merageAgainCount))
         {
             var rewardCell = HexagonMapManager<CellData>.GetData((int) _rewardPos.x, (int) _rewardPos.y);
-            // The reward cell may already be gone from the map; stop here so the chain-count
-            // dispatches below are skipped for this event.
-            if (rewardCell == null)
-            {
-                return;
-            }
 
             var mission = StrangeIocUtils.GetInstance<HexagonPlayerManager>().PlayerData.Mission;
-            // A cell that reached the mission goal value fires no rocket. The rocket also never
-            // targets the reward cell itself.
-            if (rewardCell.num != StrangeIocUtils.GetInstance<GameDefManager>().GetMissionDefById(mission).GoalValue)
+            // A reward cell that is gone from the map or reached the mission goal value fires no
+            // rocket; the chain still ends below. The rocket also never targets the reward cell
+            // itself.
+            if (rewardCell != null && rewardCell.num != StrangeIocUtils.GetInstance<GameDefManager>().GetMissionDefById(mission).GoalValue)
             {
                 var minCell = CellDataHexagonMapManager.GetMinValueCell();
                 if (minCell.data != rewardCell)
