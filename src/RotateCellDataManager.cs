@@ -44,7 +44,7 @@ public class AccessGoalManager
         if (_levelUpAndAccessGoal != null)
         {
             _levelUpAndAccessGoal.Reset();
-            _levelUpAndAccessGoal = null;
+            _levelUpAndAccessGoal.SetLastMission(false);
         }
     }
 

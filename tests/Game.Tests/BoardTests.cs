@@ -183,6 +183,18 @@ public class LevelAndMissionTests : BoardPlay
     }
 
     [Test]
+    public void AfterTheGoalRecordIsResetBetweenGamesTheGoalStillGivesTheNextMission()
+    {
+        AccessGoalManager.Reset();
+        LoadBoard((3, 2, 4), (3, 4, 4));
+        DealSingle(4);
+        Drop(3, 3);
+        Run("wait 4");
+        Assert.That((Goal, Cells), Is.EqualTo((6, 0)));
+        Assert.That(Piece, Is.Not.Empty);
+    }
+
+    [Test]
     public void ALevelUpEarlyInAChainThatEndsOnTheGoalOpensTheLevelUpPanel()
     {
         // 2+2+2 levels up (8 + 3 of 10 exp), its 3 joins the 3s into a 4, and that 4 the 4s into the goal 5.
