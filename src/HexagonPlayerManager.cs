@@ -315,6 +315,7 @@ public class HexagonPlayerManager
             catch (Exception ex)
             {
                 Debug.LogWarningFormat("Load player data error {0}", ex.Message);
+                CreatePlayerData();
             }
         }
         else

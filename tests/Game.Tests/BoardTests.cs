@@ -418,6 +418,20 @@ public class AccessAndSaveTests : BoardPlay
         Assert.That(Piece, Is.Not.Empty);
     }
 
+    // A saved player cut off in the middle starts the game with a new player.
+    [Test]
+    public void ASavedPlayerThatCannotBeReadStartsANewPlayer()
+    {
+        Restart();
+        string saved = PlayerPrefs.GetString("PlayerDataKey");
+        PlayerPrefs.SetString("PlayerDataKey", saved.Substring(0, saved.Length / 2));
+        Scene.Load(dataPath, 2);
+        Assert.That(StandIn.Exceptions, Is.Empty);
+        Assert.That((TextOf(Panel + "/TopLeft/BeginLevel"), TextOf(Panel + "/TopCenter/Score")), Is.EqualTo(("1", "0")));
+        Drop(3, 3);
+        Assert.That((Cells > 0, Piece.Length > 0), Is.EqualTo((true, true)));
+    }
+
     // Killed, not quit: what the 10 s autosave or the Escape key wrote comes back; B drops the saved player.
     [TestCase("wait 11", null), TestCase("key Escape", "30"), TestCase("key Escape\nkey B", "0")]
     public void SavedWithoutQuitting(string keys, string score)
