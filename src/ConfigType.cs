@@ -4,7 +4,7 @@
 public enum ConfigType
 {
     /// <summary>
-    /// Same option as GameOptions.firstCoin. A new player's data takes it as its max level.
+    /// Same option as GameOptions.firstCoin. A new player starts with this many coins.
     /// </summary>
     FirstTimeGetCoin = 1001
 }

@@ -154,6 +154,14 @@ public class GameDefManager
 		 return pd;
 	}
 
+	/// <summary>
+	/// The highest level in the player level table: the player's max level.
+	/// </summary>
+	public int HighPlayerLevel ()
+	{
+		return _highPlayerLevel;
+	}
+
 	public IEnumerable<RawDefStrings> GetStringItems ()
 	{
 		if (_rawDefMetadataLib != null)

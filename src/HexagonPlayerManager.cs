@@ -262,6 +262,7 @@ public class HexagonPlayerManager
             LastMission = playerData.LastMission,
             Level = playerData.Level,
             MaxExp = playerData.MaxExp,
+            MaxLevel = playerData.MaxLevel,
             Mission = playerData.Mission,
             NextLevel = playerData.NextLevel,
             NextMission = playerData.NextMission,
@@ -331,9 +332,10 @@ public class HexagonPlayerManager
         PlayerLevelDef levelDef = StrangeIocUtils.GetInstance<GameDefManager>().GetPlayerLevelDefByLevel(1);
         var maxExp = levelDef.LevelUpExp;
 
-        _playerData = new HexagonPlayerData(1, 0, (int)maxExp, 0, 0, 1, StrangeIocUtils.GetInstance<GameDefManager>().LastMission(), StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt((int)ConfigType.FirstTimeGetCoin));
+        _playerData = new HexagonPlayerData(1, 0, (int)maxExp, 0, 0, 1, StrangeIocUtils.GetInstance<GameDefManager>().LastMission(), StrangeIocUtils.GetInstance<GameDefManager>().HighPlayerLevel());
 
         _playerData.CreateAT = DateTime.Now;
+        _playerData.SetCoin(StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt((int)ConfigType.FirstTimeGetCoin));
         _playerData.SetHammer(StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt((int)GameOpionType.OpionHammer));
         _playerData.SetChangeItem(StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt((int)GameOpionType.OpionExchange));
         ResetMaxNum();

@@ -210,6 +210,23 @@ public class LevelAndMissionTests : BoardPlay
         Assert.That(Piece, Is.Not.Empty);
     }
 
+    // 10 is the last level of the level table, the player's max level: the goal brings no level-up there.
+    [Test]
+    public void AtTheMaxLevelTheGoalGivesNoLevelUpAlsoAfterARelaunch()
+    {
+        Run("key L");
+        Run("type " + Panel + "/LevelCtrlInput 10");
+        Restart();
+        Get<HexagonPlayerManager>().UpdateExp(9);
+        LoadBoard((3, 2, 4), (3, 4, 4));
+        DealSingle(4);
+        Drop(3, 3);
+        Run("wait 4");
+        Assert.That(Shown(LevelUp), Is.False);
+        Assert.That((Goal, TextOf(Panel + "/TopLeft/BeginLevel")), Is.EqualTo((6, "10")));
+        Assert.That(Piece, Is.Not.Empty);
+    }
+
     // Interstitials start at level 3 (option 1505) and come every 3rd popup (option 1507).
     [TestCase(1, 0), TestCase(3, 0), TestCase(3, 2)]
     public void ALevelUpTogetherWithTheGoalGoesOnToTheNextMissionAfterContinue(int level, int popupsBefore)
@@ -479,7 +496,7 @@ public class PanelAndGmTests : BoardPlay
         const string Box = "FullLevelUI/ScreenAdaption_FullLevelNowCoinUI_Center";
         Assert.That(TextOf(Box + "/NowCoinText"), Is.EqualTo("满级可领取1000金币"));
         StringAssert.Contains("[Toast] 尚未满级，继续努力", LogOf("click " + Box + "/GetBtn"));
-        Assert.That(TextOf(Panel + "/TopRight/CoinGroup/CoinText"), Is.EqualTo("0"));
+        Assert.That(TextOf(Panel + "/TopRight/CoinGroup/CoinText"), Is.EqualTo("20"), "a new player's coins");
         Run("click " + Box + "/GoOnBtn");
         Assert.That(Shown("FullLevelUI"), Is.False);
     }

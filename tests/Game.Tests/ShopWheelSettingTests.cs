@@ -14,6 +14,8 @@ public class ShopWheelSettingTests : Play
 
     static HexagonPlayerData Player => StrangeIocUtils.GetInstance<HexagonPlayerManager>().PlayerData;
     static int Coins => int.Parse(TextOf("HexagonGamePanel/TopRight/CoinGroup/CoinText"));
+    // What a new player starts with: option 1001.
+    static int FirstCoins => StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt((int)ConfigType.FirstTimeGetCoin);
     static string SpriteOf(string path) => Find(path).GetComponent<Image>().sprite.name;
     static string Cards() => string.Join(",", Enumerable.Range(1, Find(Shop + "Center/itemList").transform.childCount - 1)
         .Select(i => Find(Shop + "Center/itemList").transform.GetChild(i)).Where(c => c.gameObject.activeSelf)
@@ -46,13 +48,13 @@ public class ShopWheelSettingTests : Play
         Assert.AreEqual("100", TextOf(Shop + "Bottom/choujiang/num"));
         Run("click " + Shop + "Bottom/choujiang");
         Run("wait 2");
-        Assert.AreEqual(0, Coins);
-        Assert.AreEqual("1001S,1002L,1003L,1004L,1005L,1006L", Cards(), "no coins, no skin");
+        Assert.AreEqual(FirstCoins, Coins);
+        Assert.AreEqual("1001S,1002L,1003L,1004L,1005L,1006L", Cards(), "too few coins, no skin");
 
         WatchShopAd();
         Run("click " + Shop + "Bottom/choujiang");
         Run("wait 2");
-        Assert.AreEqual(0, Coins);
+        Assert.AreEqual(FirstCoins, Coins);
         int drawn = PlayerPrefs.GetInt("HexagonShop_totalSelectID");
         Assert.AreEqual(1, PlayerPrefs.GetInt("HexagonShop_HaveSkinID_" + drawn));
         Assert.AreEqual(1, Cards().Split(',').Count(c => c.EndsWith("S")));
@@ -74,10 +76,10 @@ public class ShopWheelSettingTests : Play
         int reward = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(GameOption.WATCH_AD_FOR_COINS);
         Assert.AreEqual("+" + reward, TextOf(Shop + "Bottom/adAddCoin/num"));
         Run("click " + Shop + "Bottom/adAddCoin");
-        Assert.AreEqual(0, Coins, "paid only when the coins have flown");
+        Assert.AreEqual(FirstCoins, Coins, "paid only when the coins have flown");
         Run("wait 3");
-        Assert.AreEqual(reward, Coins);
-        Assert.AreEqual(reward, Player.Coin);
+        Assert.AreEqual(FirstCoins + reward, Coins);
+        Assert.AreEqual(FirstCoins + reward, Player.Coin);
         CollectionAssert.Contains(StandIn.AudioLog, "PlayOneShot Reward");
         Assert.IsTrue(Find(Shop + "Bottom/choujiang").GetComponent<Button>().interactable, "now the first skin can be bought");
     }
@@ -98,11 +100,11 @@ public class ShopWheelSettingTests : Play
         Run("click " + Shop + "Center/selectArrow/right");
         Run("click " + Shop + "Bottom/choujiang");
         Run("wait 2");
-        Assert.AreEqual(0, Coins);
+        Assert.AreEqual(FirstCoins, Coins);
         WatchShopAd(3);
         Run("click " + Shop + "Bottom/choujiang");
         Run("wait 2");
-        Assert.AreEqual(300, Coins, "no locked skin on this page: nothing drawn, nothing paid");
+        Assert.AreEqual(FirstCoins + 300, Coins, "no locked skin on this page: nothing drawn, nothing paid");
         Run("click " + Shop + "Center/itemList/" + first);
         AssertSkinApplied(first);
         Assert.That(StandIn.Exceptions, Is.Empty);
