@@ -549,9 +549,9 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     public static bool IsCanMerage(int row, int col) {
         List<HexagonData<CellData>> merages = new List<HexagonData<CellData>>();
         List<HexagonData<CellData>> merageFilter = new List<HexagonData<CellData>>();
-        // Unlike IsCanMerage1/2, the start cell is not removed here, so its own entry counts
-        // toward the two that IsCanMearge requires.
+        // As in Merage, the start cell is removed, so two partners besides it are needed.
         MerageCollect(row, col, ref merages, ref merageFilter);
+        merages.Remove(merages.Find(p => p.row == row && p.col == col));
         return IsCanMearge(merages);
     }
 
@@ -594,8 +594,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         List<HexagonData<CellData>> merages = new List<HexagonData<CellData>>();
         List<HexagonData<CellData>> merageFilter = new List<HexagonData<CellData>>();
         MerageCollect(row, col, ref merages, ref merageFilter);
-        // The start cell is not removed here either, so the list always holds at least itself and
-        // this returns true whenever num is non-zero.
+        // As in MerageAgain, the start cell is removed, so one equal partner is needed.
+        merages.Remove(merages.Find(p => p.row == row && p.col == col));
         return IsCanAgainMearge(merages);
     }
 

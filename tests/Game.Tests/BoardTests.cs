@@ -557,4 +557,18 @@ public class BoardRuleTests : BoardPlay
         Assert.That((At(3, 2), At(3, 3), TextOf(Panel + "/TopCenter/Score")), Is.EqualTo((2, 2, "0")));
         Assert.That(Piece, Is.Not.Empty);
     }
+
+    // The merge checks answer as the merges do: a first merge needs two equal neighbours, a chained merge one.
+    [Test]
+    public void TheMergeChecksAnswerAsTheMergesDo()
+    {
+        LoadBoard((3, 2, 2), (0, 0, 3));
+        DealSingle(2);
+        Drop(3, 3);
+        Assert.That((At(3, 2), At(3, 3)), Is.EqualTo((2, 2)), "the two 2s stayed apart");
+        Assert.That((CellDataHexagonMapManager.IsCanMerage(3, 3), CellDataHexagonMapManager.IsCanAgainMerage(3, 3)), Is.EqualTo((false, true)));
+        Assert.That((CellDataHexagonMapManager.IsCanAgainMerage(0, 0), CellDataHexagonMapManager.IsCanAgainMerage(6, 3)), Is.EqualTo((false, false)), "a lone 3, an empty slot");
+        LoadBoard((3, 2, 2), (3, 3, 2), (3, 4, 2));
+        Assert.That(CellDataHexagonMapManager.IsCanMerage(3, 3), Is.True);
+    }
 }
