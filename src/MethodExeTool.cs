@@ -106,9 +106,8 @@ class ToolScript:MonoBehaviour
 
 	void Update()
 	{
-		// A callback that adds or cancels a handler during this loop changes the dictionary while
-		// it is being enumerated, which throws.
-		foreach (var v in handlerList.Values)
+		// Runs over a copy, so a callback may add or cancel a handler during this loop.
+		foreach (var v in new List<MethodExeTool.InvokeHandler>(handlerList.Values))
 		{
 			v.AddTime(Time.deltaTime);
 		}

@@ -34,7 +34,7 @@ public class TimerManagerService : MonoBehaviour
 
     public void PauseAll()
     {
-        _timerManager.ContinueAll();
+        _timerManager.StopAll();
     }
 
     public void StopAll()

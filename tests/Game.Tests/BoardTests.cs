@@ -572,3 +572,30 @@ public class BoardRuleTests : BoardPlay
         Assert.That(CellDataHexagonMapManager.IsCanMerage(3, 3), Is.True);
     }
 }
+
+public class TimerTests : Play
+{
+    // The 10 s autosave waits while all timers are paused and runs once they continue.
+    [Test]
+    public void PausedTimersHoldTheAutosaveUntilTheyContinue()
+    {
+        TimerManagerService.Instance.PauseAll();
+        Run("wait 11");
+        Assert.That(PlayerPrefs.HasKey("PlayerDataKey"), Is.False);
+        TimerManagerService.Instance.ContinueAll();
+        Run("wait 11");
+        Assert.That(PlayerPrefs.HasKey("PlayerDataKey"), Is.True);
+    }
+
+    [Test]
+    public void ATimedMethodThatSchedulesItselfAgainKeepsRunning()
+    {
+        int calls = 0;
+        MethodExeTool.InvokeHandler.Handler tick = null;
+        tick = () => { calls++; MethodExeTool.Invoke(tick, 1); };
+        MethodExeTool.Invoke(tick, 1);
+        Run("wait 3.5");
+        Assert.That(calls, Is.EqualTo(3));
+        Assert.That(StandIn.Exceptions, Is.Empty);
+    }
+}
