@@ -161,14 +161,15 @@ public class AudioPlayer : MonoBehaviour
 
         yield return request.SendWebRequest();
 
-        if (request.isNetworkError) {
+        if (request.isNetworkError || request.isHttpError) {
             Debug.LogErrorFormat("Load Resource Network Error. {0}", request.error);
-            // The callback gets null on network errors; callers must accept a null clip.
+            // The callback gets null on network and HTTP errors; callers must accept a null clip.
             callback.Invoke(null);
         } else {
             var song = DownloadHandlerAudioClip.GetContent(request);
             callback.Invoke(song);
         }
+        request.Dispose();
     }
 
     /// <summary>
@@ -200,7 +201,7 @@ public class AudioPlayer : MonoBehaviour
     /// </summary>
     private void onLoadCompleted(AsyncOperation operation) {
         var request = ((UnityWebRequestAsyncOperation) operation).webRequest;
-        if (request.isNetworkError) {
+        if (request.isNetworkError || request.isHttpError) {
             Debug.LogErrorFormat("Load Resource Network Error. {0}", request.error);
             PlayMusic(null);
         } else {
@@ -210,5 +211,7 @@ public class AudioPlayer : MonoBehaviour
                 PlayMusic(song);
             });
         }
+        // The clip is taken out above, so the request and its download handler can go.
+        request.Dispose();
     }
 }

@@ -5,9 +5,11 @@ namespace UnityEngine.Networking
     {
         public string url { get; }
         public bool isNetworkError { get; internal set; }
+        public bool isHttpError { get; internal set; }
         public string error { get; internal set; }
         public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequestAsyncOperation SendWebRequest() { return new UnityWebRequestAsyncOperation(this); }
+        public void Dispose() { }
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
