@@ -680,7 +680,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         List<HexagonPosition> ss = new List<HexagonPosition>();
         bool isCan = false;
         for (int i = 0; i < views.Count; i++) {
-            // Each piece cell takes the first free slot within range that no earlier piece cell
+            // Each piece cell takes the last free slot within range that no earlier piece cell
             // has already claimed.
             Tuple<bool, Vector2> place = IsCanPlace(views[i].gameObject, ref filterList);
             //只要存在任何一个不能放置就返回全局不能放置。而不是返回单一放置。
@@ -868,16 +868,18 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
             for (int j = 0; j < _map[i].Count; j++) {
                 // Child order under Table must match _map's row/column indexing.
                 if (Vector3.Distance(tableP.GetChild(i).GetChild(j).position, hexagon.transform.position) <= size && _map[i][j].data.cellView == null) {
-                    // Only the last matching slot is returned, but each free slot within range is
-                    // added to filterList.
-                    minPistion3 = new Vector2(_map[i][j].row, _map[i][j].col);
-                    if (!filterList.Contains(minPistion3)) {
-                        filterList.Add(minPistion3);
+                    // The last free slot within range that filterList does not hold yet is returned,
+                    // and only that one is added to filterList.
+                    Vector2 pos = new Vector2(_map[i][j].row, _map[i][j].col);
+                    if (!filterList.Contains(pos)) {
+                        minPistion3 = pos;
                         checkCan = true;
                     }
                 }
             }
         }
+        if (checkCan)
+            filterList.Add(minPistion3);
         return new Tuple<bool, Vector2>(checkCan, minPistion3);
     }
 

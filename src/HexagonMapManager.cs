@@ -67,7 +67,7 @@ public class HexagonMapManager<T> where T : new()
         {
             for (int j = 0; j < _map[i].Count; j++)
             {
-                UnityEngine.Debug.LogFormat("({0},{1}) Position Vector3({2},{3},{4}) " ,_map[i][j].row , _map[i][j].col, _map[i][j].data);
+                UnityEngine.Debug.LogFormat("({0},{1}) Data {2} " ,_map[i][j].row , _map[i][j].col, _map[i][j].data);
             }
         }
     }

@@ -45,7 +45,7 @@ public class Mission
     /// <summary>
     /// 标题文本
     /// </summary>
-    public string titleText => MissionType.Training.ToString();
+    public string titleText => type.ToString();
 
     /// <summary>
     /// 进度，最大为1,值为当前等级占最大等级的百分比
