@@ -115,7 +115,16 @@ public class HexagonMissionManager
             MemoryStream gameMemory = new MemoryStream(bytes);
             gameMemory.Position = 0;
             gameMemory.Seek(0, SeekOrigin.Begin);
-            data = gameBf.Deserialize(gameMemory) as HexagonMissionData;
+            try
+            {
+                data = gameBf.Deserialize(gameMemory) as HexagonMissionData;
+            }
+            catch (System.Exception ex)
+            {
+                // A save that cannot be read loads as no saved mission data.
+                Debug.LogWarningFormat("Load mission data error {0}", ex.Message);
+                data = new HexagonMissionData();
+            }
             gameMemory.Close();
             gameMemory.Dispose();
             MissionData.SetMission(data.Mission);

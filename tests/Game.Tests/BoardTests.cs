@@ -449,6 +449,19 @@ public class AccessAndSaveTests : BoardPlay
         Assert.That((Cells > 0, Piece.Length > 0), Is.EqualTo((true, true)));
     }
 
+    // A board save cut off in the middle starts the game on an empty board.
+    [Test]
+    public void ASavedBoardThatCannotBeReadStartsAnEmptyBoard()
+    {
+        LoadBoard((3, 2, 2));
+        Restart();
+        byte[] saved = System.IO.File.ReadAllBytes(HexagonMissionManager.SavePath);
+        System.IO.File.WriteAllBytes(HexagonMissionManager.SavePath, saved.Take(saved.Length / 2).ToArray());
+        Scene.Load(dataPath, 2);
+        Assert.That(StandIn.Exceptions, Is.Empty);
+        Assert.That((Cells, Piece.Length > 0), Is.EqualTo((0, true)));
+    }
+
     // Killed, not quit: what the 10 s autosave or the Escape key wrote comes back; B drops the saved player.
     [TestCase("wait 11", null), TestCase("key Escape", "30"), TestCase("key Escape\nkey B", "0")]
     public void SavedWithoutQuitting(string keys, string score)
