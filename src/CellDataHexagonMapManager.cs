@@ -672,8 +672,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         // filterList is shared, so clearing it here stops a slot claimed by one piece cell from
         // being given to another cell of the same piece.
         filterList.Clear();
-        // Every slot is highlighted before the fit is checked; nothing in this method turns the
-        // highlight off again.
+        // SetHighLight(true) hides every slot's highlight before the fit is checked; the caller
+        // lights the landing slots again with SetHighLight(false).
         for (int i = 0; i < SlotsList.Count; i++) {
             SlotsList[i].GetComponent<ChessboardNodeView>().SetHighLight(true);
         }
