@@ -87,28 +87,28 @@ namespace RedGift {
             contextDispatcher.Dispatch(RedGiftEvents.ExchangeInputOpenReq, amount);
         }
 
-        private void Test1() {
+        private void LogNativeAdPosition() {
             Camera mainCamera = Camera.main;
             RectTransform rect = (RectTransform)NativeAd.transform;
             Vector3 screenPoint = mainCamera.WorldToScreenPoint(rect.position);
-            Vector2 screenPoint2 = Vector2.zero;
+            Vector2 canvasPoint = Vector2.zero;
             GameObject canvasUIGo = GameObject.FindGameObjectWithTag("CanvasUI");
             Canvas canvasUI = canvasUIGo.GetComponent<Canvas>();
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasUI.GetComponent<RectTransform>(), screenPoint, mainCamera, out screenPoint2);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasUI.GetComponent<RectTransform>(), screenPoint, mainCamera, out canvasPoint);
             Vector2 mouseScreenPoint = RectTransformUtility.WorldToScreenPoint(mainCamera, Input.mousePosition);
             Vector2 screenSize = new Vector2(Screen.width, Screen.height);
             float scaleFactor = canvasUI.scaleFactor;
             RectTransform canvasUIRect = canvasUIGo.GetComponent<RectTransform>();
             Vector2 rectSize = rect.sizeDelta;
-            Vector2 leftBottomPos = screenPoint2 - rectSize / 2;
-            Vector2 rightTopPos = screenPoint2 + rectSize / 2;
+            Vector2 leftBottomPos = canvasPoint - rectSize / 2;
+            Vector2 rightTopPos = canvasPoint + rectSize / 2;
             leftBottomPos *= scaleFactor;
             rightTopPos *= scaleFactor;
             leftBottomPos += screenSize / 2;
             rightTopPos += screenSize / 2;
-            Vector2 screenPos2 = screenPoint2 * scaleFactor;
+            Vector2 scaledCanvasPoint = canvasPoint * scaleFactor;
             Debug.Log($"screenSize: {screenSize}, screenPos : {screenPoint}, canvasSize : {canvasUIRect.sizeDelta}, " +
-                      $"canvasPos : {screenPoint2}, canvasPos2 : {screenPos2}");
+                      $"canvasPos : {canvasPoint}, canvasPos2 : {scaledCanvasPoint}");
             Debug.Log($"leftBottomPos: {leftBottomPos}, rightTopPos : {rightTopPos}");
             Debug.Log($"leftBottomPos: {leftBottomPos * scaleFactor}, rightTopPos : {rightTopPos * scaleFactor}");
             Debug.Log($"mousePosition: {Input.mousePosition}");
@@ -145,12 +145,12 @@ namespace RedGift {
             GuiUtils.DestroyChildren(OptionGroup);
             for (int i = 0; i < options.Length; i++) {
                 PsRedGiftGoodsOpt option = options[i];
-                GameObject optPrefab = Instantiate(OptionPrefab, OptionGroup.transform);
-                GemOptionView optView = optPrefab.GetComponent<GemOptionView>();
+                GameObject optGo = Instantiate(OptionPrefab, OptionGroup.transform);
+                GemOptionView optView = optGo.GetComponent<GemOptionView>();
                 // Options of type 1 are shown as newbie options.
                 optView.SetNewbie(option.type == 1);
                 optView.SetAmount(option.amount);
-                optPrefab.GetComponent<Toggle>().group = ToggleGroup;
+                optGo.GetComponent<Toggle>().group = ToggleGroup;
             }
         }
     }
