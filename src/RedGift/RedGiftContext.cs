@@ -23,11 +23,9 @@ namespace RedGift
 
             // Profiles are fixed to the demo channel and debug build here.
             Mmo.Env.activeProfiles = EnvCfg.GetProfiles(false, AppChannelType.demo, AppBuildType.debug);
-            Mmo.IEnvironment env = Mmo.Env.sharedInstance;
-            injectionBinder.Bind<Mmo.IEnvironment>().ToValue(env);
+            injectionBinder.Bind<Mmo.IEnvironment>().ToValue(Mmo.Env.sharedInstance);
             
-            RedGiftConfiguration redGiftConfiguration = new RedGiftConfiguration();
-            redGiftConfiguration.DoContextConfig(this);
+            new RedGiftConfiguration().DoContextConfig(this);
         }
 
         protected override void postBindings()

@@ -129,8 +129,7 @@ namespace RedGift {
         }
 
         private void OnExchangeGemReq(IEvent payload) {
-            CsRedGiftExchange data = (CsRedGiftExchange)payload.data;
-            messageSender.SendMessage(data);
+            messageSender.SendMessage((CsRedGiftExchange)payload.data);
         }
 
         private void OnBagInfoReq() {
@@ -232,8 +231,7 @@ namespace RedGift {
         }
         
         private void OnSignInSuccess(IEvent payload) {
-            ScAccountSignInSocial response = (ScAccountSignInSocial)payload.data;
-            _account = response;
+            _account = (ScAccountSignInSocial)payload.data;
             GetBag();
             GetSocialConnections();
         }
@@ -263,8 +261,7 @@ namespace RedGift {
         }
 
         private void OnBagInfo(IEvent payload) {
-            PsRedGiftBag response = (PsRedGiftBag)payload.data;
-            _bag = response;
+            _bag = (PsRedGiftBag)payload.data;
         }
 
         private void OnQuestState(IEvent e) {
@@ -287,8 +284,7 @@ namespace RedGift {
         }
 
         private void OnExchangeHistory(IEvent e) {
-            ScRedGiftExchangeHistory response = (ScRedGiftExchangeHistory)e.data;
-            _exchangeHistory = response;
+            _exchangeHistory = (ScRedGiftExchangeHistory)e.data;
         }
 
         private void OnGpvGameOptions(IEvent e) {
@@ -344,8 +340,7 @@ namespace RedGift {
             // Triggers a request only while no options were ever received, and the value this call
             // returns is still null then.
             RequestGpvOptionsIfNull();
-            PsGpvGameOption item = getLocalGpvOptionItem(name);
-            return item?.value1;
+            return getLocalGpvOptionItem(name)?.value1;
         }
 
         public T GetValue<T>(string name) {
@@ -398,8 +393,7 @@ namespace RedGift {
         public void DoKeepAlive() {
             // Recorded before sending so OnTick waits a full 60 s from this call.
             _lastKeepAliveTime = UnityEngine.Time.time;
-            long currentTime = DateUtils.CurrentTimeMillis();
-            messageSender.CsSystemKeepAlive(currentTime.ToString(), "100");
+            messageSender.CsSystemKeepAlive(DateUtils.CurrentTimeMillis().ToString(), "100");
         }
 
         private void CheckGpvGameOptions() {

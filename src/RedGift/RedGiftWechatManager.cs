@@ -46,8 +46,7 @@ namespace RedGift {
                 if (!response.isSuccess) {
                     return;
                 }
-                WechatResponse authorizeResponse = response;
-                _manager._wechatClient.ExchangeAccessToken(authorizeResponse.code);
+                _manager._wechatClient.ExchangeAccessToken(response.code);
             }
 
             public void OnAccessToken(WechatResponse response) {

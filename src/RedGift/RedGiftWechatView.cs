@@ -49,8 +49,7 @@ namespace RedGift
             {
                 Texture2D tex = www.texture;
                 // The sprite covers the whole texture with its pivot at the center (0.5, 0.5).
-                Sprite sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one / 2);
-                HeadImage.sprite = sprite;
+                HeadImage.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), Vector2.one / 2);
             }
         }
 
