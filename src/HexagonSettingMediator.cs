@@ -9,7 +9,7 @@ public class HexagonSettingMediator : BasedMediator
     /// registration.
     /// </summary>
     bool _isMute = false;
-    bool _isHapticChanged = false;
+    bool _isHapticsOn = false;
 
     [Inject] public HexagonSettingView view { get; set; }
 
@@ -35,9 +35,9 @@ public class HexagonSettingMediator : BasedMediator
     {
         // Toggles the local flag and pushes it to both the icon and Nice Vibrations, keeping them
         // in step.
-        _isHapticChanged = !_isHapticChanged;
-        view.SetHaptics(_isHapticChanged);
-        MoreMountains.NiceVibrations.MMVibrationManager.SetHapticsActive(_isHapticChanged);
+        _isHapticsOn = !_isHapticsOn;
+        view.SetHaptics(_isHapticsOn);
+        MoreMountains.NiceVibrations.MMVibrationManager.SetHapticsActive(_isHapticsOn);
     }
 
     public void InitMusicSetting()
@@ -50,8 +50,8 @@ public class HexagonSettingMediator : BasedMediator
     public void InitHaptic()
     {
         // Only the icon is set here; Nice Vibrations is not told until the first toggle.
-        _isHapticChanged = true;
-        view.SetHaptics(_isHapticChanged);
+        _isHapticsOn = true;
+        view.SetHaptics(_isHapticsOn);
     }
 
     public void ShowView()
@@ -72,8 +72,8 @@ public class HexagonSettingMediator : BasedMediator
         // Settings is hidden first so the restart confirmation is the only popup shown.
         view.HidePage();
         //唤出确认页面
-        HexagonRestartGamePanelView contiView = StrangeIocUtils.GetInstance<PopupMediator>().OpenPanel(PanelKeys.RestartGame) as HexagonRestartGamePanelView;
+        HexagonRestartGamePanelView restartView = StrangeIocUtils.GetInstance<PopupMediator>().OpenPanel(PanelKeys.RestartGame) as HexagonRestartGamePanelView;
         // The cast yields null if PanelKeys.RestartGame maps to another panel type.
-        contiView.ShowPage();
+        restartView.ShowPage();
     }
 }

@@ -30,13 +30,13 @@ public class HexagonSettingView : Panel
     /// The callback runs last, so the mediator can set sprites and text on a view whose buttons are
     /// already wired.
     /// </summary>
-    public void init(Action InitMusicMute)
+    public void init(Action initSetting)
     {
         ExitSetting.onClick.AddListener(HidePage);
         ChangeAudio.onClick.AddListener(ChangeAudioFunction);
         RestartGame.onClick.AddListener(RestartGameRequest);
         HapticsBtn.onClick.AddListener(OnHapticsBtnClick);
-        InitMusicMute.Invoke();
+        initSetting.Invoke();
     }
 
     private void OnHapticsBtnClick()
@@ -87,11 +87,11 @@ public class HexagonSettingView : Panel
     }
 
     /// <summary>
-    /// True means vibration is on, despite the parameter name.
+    /// True means vibration is on.
     /// </summary>
-    public void SetHaptics(bool isHapticsChanged)
+    public void SetHaptics(bool isHapticsOn)
     {
-        if (isHapticsChanged)
+        if (isHapticsOn)
         {
             _hapticsImage.sprite = _hapticsOpenSpri;
             _hapticText.text = "震动：开";
