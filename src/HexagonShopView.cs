@@ -20,13 +20,13 @@ public class HexagonShopView : Panel
             {
                 // The shop is built lazily from the prefab the first time it is used and placed
                 // under UIRoot at the origin.
-                GameObject obj = GameObject.Instantiate(Resources.Load("Prefabs/Hexagon/Shop", typeof(GameObject))) as GameObject;
-                obj.transform.SetParent(GameObject.Find("UIRoot").transform);
-                obj.transform.localPosition = Vector3.zero;
-                obj.transform.localScale = Vector3.one;
+                GameObject shopObject = GameObject.Instantiate(Resources.Load("Prefabs/Hexagon/Shop", typeof(GameObject))) as GameObject;
+                shopObject.transform.SetParent(GameObject.Find("UIRoot").transform);
+                shopObject.transform.localPosition = Vector3.zero;
+                shopObject.transform.localScale = Vector3.one;
                 // The view component is added at run time, so the fields are filled by Init and
                 // not by the prefab.
-                _instance = obj.AddComponent<HexagonShopView>();
+                _instance = shopObject.AddComponent<HexagonShopView>();
             }
             return _instance;
         }
@@ -211,7 +211,7 @@ public class HexagonShopView : Panel
     {
         SkinItemList.Clear();
         var manager = StrangeIocUtils.GetInstance<GameDefManager>();
-        List<SkinDef> sd = manager.GetAllSkinDefs();
+        List<SkinDef> skinDefs = manager.GetAllSkinDefs();
         List<ShopItemDef> shopDef = manager.GetAllShopItemDefs();
         for (int i = 0; i < shopDef.Count; ++i)
         {
@@ -220,7 +220,7 @@ public class HexagonShopView : Panel
             // Only the skin matching the saved selection starts with the selected frame.
             skinTablet.isSelcted = skinTablet.skinID == totalSelectID;
 
-            foreach (SkinDef skin in sd)
+            foreach (SkinDef skin in skinDefs)
             {
                 if (skin.id == shopDef[i].id)
                 {
@@ -343,9 +343,9 @@ public class HexagonShopView : Panel
     }
 
     //切换皮肤
-    private void ChangeBG(object obj)
+    private void ChangeBG(ShopSkinItem item)
     {
-        var TemporarySelectedID = ((ShopSkinItem)obj).skinID.ToString();
+        var TemporarySelectedID = item.skinID.ToString();
         // Card names are skin IDs, so this compares the clicked skin with the highlighted card.
         // The frame moves only when they differ, and the background is applied either way.
         if (totalSelectBG == null || TemporarySelectedID != totalSelectBG.gameObject.name)
@@ -354,7 +354,7 @@ public class HexagonShopView : Panel
             totalSelectBG = itemParent.Find(TemporarySelectedID);
             totalSelectBG.GetChild(0).gameObject.SetActive(true);
         }
-        HexagonBG(((ShopSkinItem)obj).skinID);
+        HexagonBG(item.skinID);
     }
 
     //每个格子的独立坐标
@@ -387,8 +387,7 @@ public class HexagonShopView : Panel
         // 6 more. Otherwise it drops 12. Example with 14 items, after the page 12–13: 14 − (13 % 6
         // + 1) − 6 = 6, so items 6–11 show. After the page 6–11: 12 − 12 = 0. With 12 items, after
         // the page 6–11: 12 − (11 % 6 + 1) − 6 = 0.
-        int tIndex = (isForward) ? (ItemIndex) : (ItemIndex == SkinItemList.Count ? ItemIndex - ((SkinItemList.Count - 1) % 6 + 1) - 6 : ItemIndex - 12);
-        ItemIndex = tIndex;
+        ItemIndex = (isForward) ? (ItemIndex) : (ItemIndex == SkinItemList.Count ? ItemIndex - ((SkinItemList.Count - 1) % 6 + 1) - 6 : ItemIndex - 12);
 
         // Going forward past the end wraps to the first page, and a negative result is clamped to
         // 0.
