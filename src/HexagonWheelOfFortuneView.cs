@@ -38,11 +38,11 @@ public class HexagonWheelOfFortuneView : Panel
         {
             if (_instance == null)
             {
-                GameObject cvObj = Instantiate(Resources.Load("Prefabs/Hexagon/WheelOfFortune", typeof(GameObject))) as GameObject;
-                cvObj.transform.SetParent(GameObject.Find("UIRoot").transform);
-                cvObj.transform.localPosition = Vector3.zero;
-                cvObj.transform.localScale = Vector3.one;
-                _instance = cvObj.AddComponent<HexagonWheelOfFortuneView>();
+                GameObject wheelObject = Instantiate(Resources.Load("Prefabs/Hexagon/WheelOfFortune", typeof(GameObject))) as GameObject;
+                wheelObject.transform.SetParent(GameObject.Find("UIRoot").transform);
+                wheelObject.transform.localPosition = Vector3.zero;
+                wheelObject.transform.localScale = Vector3.one;
+                _instance = wheelObject.AddComponent<HexagonWheelOfFortuneView>();
             }
             return _instance;
         }
@@ -120,8 +120,7 @@ public class HexagonWheelOfFortuneView : Panel
     {
         if(!PlayerPrefs.HasKey(lastLogtInTime))
         {
-            int num = 0;
-            PlayerPrefs.SetInt(ChouJiangCount, num);
+            PlayerPrefs.SetInt(ChouJiangCount, 0);
             PlayerPrefs.SetString(lastLogtInTime, DateTime.Now.Day + "_" + DateTime.Now.Month);
             PlayerPrefs.SetString(FreeChouJiangTime, "");
         }
@@ -267,9 +266,9 @@ public class HexagonWheelOfFortuneView : Panel
         }
         wheel.DOLocalRotate(new Vector3(0, 0, z), returnItemAngle(endItemId) + 1, RotateMode.FastBeyond360).OnComplete(delegate ()
         {
-            int num = PlayerPrefs.GetInt(ChouJiangCount);
-            num++;
-            PlayerPrefs.SetInt(ChouJiangCount, num);
+            int count = PlayerPrefs.GetInt(ChouJiangCount);
+            count++;
+            PlayerPrefs.SetInt(ChouJiangCount, count);
 
             //免费抽奖记录时间    
             if (isFree)
@@ -289,37 +288,37 @@ public class HexagonWheelOfFortuneView : Panel
 
             Vector3 targetPos = GameObject.Find("UIRoot").transform.Find("HexagonGamePanel/TopRight/CoinGroup").transform.Find("CoinImage").transform.position;
 
-            // num1 is how many icons fly, the original plus num1-1 copies. Hammer and swap rewards
-            // fly off to (0,1000) rather than the coin counter.
-            int num1 = 1;
+            // flyCount is how many icons fly, the original plus flyCount-1 copies. Hammer and swap
+            // rewards fly off to (0,1000) rather than the coin counter.
+            int flyCount = 1;
             switch (endItemId)
             {
                 case 3:
                 case 5:
-                    num1 = 10;
+                    flyCount = 10;
                     break;
                 case 2:
                     targetPos = new Vector3(0, 1000, 0);
-                    num1 = 3;
+                    flyCount = 3;
                     break;
                 case 6:
                     targetPos = new Vector3(0, 1000, 0);
-                    num1 = 5;
+                    flyCount = 5;
                     break;
                 default:
                     break;
 
             }
-                for (int i = 0; i < num1 -1; i++)
+                for (int i = 0; i < flyCount -1; i++)
                 {
 
-                    GameObject obj = Instantiate(tempChild.gameObject);
-                    obj.transform.SetParent(wheel);
-                    obj.transform.position = tempChild.position;
-                    obj.transform.DOLocalMove(new Vector3(obj.transform.localPosition.x + UnityEngine.Random.Range(-100, 100), obj.transform.localPosition.y + UnityEngine.Random.Range(-100, 100), obj.transform.localPosition.z), 0.3f).OnComplete(() => {
-                        obj.transform.DOScale(0.5f, 1f);
-                        obj.transform.DOMove(targetPos, UnityEngine.Random.Range(0.8f, 1.2f)).OnComplete(() => {
-                            Destroy(obj);
+                    GameObject icon = Instantiate(tempChild.gameObject);
+                    icon.transform.SetParent(wheel);
+                    icon.transform.position = tempChild.position;
+                    icon.transform.DOLocalMove(new Vector3(icon.transform.localPosition.x + UnityEngine.Random.Range(-100, 100), icon.transform.localPosition.y + UnityEngine.Random.Range(-100, 100), icon.transform.localPosition.z), 0.3f).OnComplete(() => {
+                        icon.transform.DOScale(0.5f, 1f);
+                        icon.transform.DOMove(targetPos, UnityEngine.Random.Range(0.8f, 1.2f)).OnComplete(() => {
+                            Destroy(icon);
                         });
                     });
                 }
@@ -366,9 +365,9 @@ public class HexagonWheelOfFortuneView : Panel
     /// Extra spin seconds scale with the slot position: id 1 gives 1, id 6 gives 1/6, and any other
     /// id gives 0.
     /// </summary>
-    float returnItemAngle(int numb)
+    float returnItemAngle(int itemId)
     {
-        switch(numb)
+        switch(itemId)
         {
             case 1:
                 return 1;
@@ -407,27 +406,27 @@ public class HexagonWheelOfFortuneView : Panel
 
     Sprite ReturnSprite(int itemPicID)
     {
-        string str = "HexagonWheel/";
+        string path = "HexagonWheel/";
         switch (itemPicID)
         {
             case 1:
                 {
-                    str += "hammer";
+                    path += "hammer";
                     break;
                 }
             case 2:
                 {
-                    str += "change";
+                    path += "change";
                     break;
                 }
             case 3:
                 {
-                    str += "coin";
+                    path += "coin";
                     break;
                 }
             case 4:
                 {
-                    str += "redPackge";
+                    path += "redPackge";
                     break;
                 }
             default:
@@ -435,7 +434,7 @@ public class HexagonWheelOfFortuneView : Panel
         }
 
         // Returns null for an unknown type, and the slot then gets an empty sprite.
-        return Resources.Load(str, typeof(Sprite)) as Sprite;
+        return Resources.Load(path, typeof(Sprite)) as Sprite;
 
     }
 
