@@ -75,9 +75,9 @@ public class DebugMediator : BasedMediator {
         });
 
         AddButton("一猜到底 最后一关", () => {
-            var mission1 = missionManager.GetMission(MissionType.Death);
+            var mission = missionManager.GetMission(MissionType.Death);
             // Places the mission one step before maxLevel so the next clear is the last.
-            mission1.level = mission1.maxLevel - 1;
+            mission.level = mission.maxLevel - 1;
         });
 
         AddButton("string.format", () => {
@@ -113,13 +113,11 @@ public class DebugMediator : BasedMediator {
     }
 
     public void AddButton(string text, UnityAction onClick = null) {
-        var group = view.ButtonGroup1;
-
         // The template may be inactive, so each clone is switched on.
-        var obj = Object.Instantiate(view.ExampleBtnObj, group.transform);
-        obj.SetActive(true);
+        var button = Object.Instantiate(view.ExampleBtnObj, view.ButtonGroup1.transform);
+        button.SetActive(true);
 
-        obj.GetComponentInChildren<Text>().text = text;
-        obj.GetComponent<Button>().onClick.AddListener(onClick);
+        button.GetComponentInChildren<Text>().text = text;
+        button.GetComponent<Button>().onClick.AddListener(onClick);
     }
 }
