@@ -36,16 +36,16 @@ public class GameDefManagerTest : MonoBehaviour
         // wired in the inspector.
         if (Canvas != null)
         {
-            var gb = new GameObject("TestMissionButton", typeof(Button), typeof(RectTransform), typeof(Image));
-            gb.GetComponent<RectTransform>().localScale=Vector3.one;
-            gb.transform.localScale=Vector3.one;
-            gb.transform.SetParent(Canvas.transform);
-            Button b = gb.GetComponent<Button>();
+            var buttonObject = new GameObject("TestMissionButton", typeof(Button), typeof(RectTransform), typeof(Image));
+            buttonObject.GetComponent<RectTransform>().localScale=Vector3.one;
+            buttonObject.transform.localScale=Vector3.one;
+            buttonObject.transform.SetParent(Canvas.transform);
+            Button button = buttonObject.GetComponent<Button>();
             // The label is a child named Text, made here since a new GameObject has no children.
-            new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(gb.transform);
-            Text tx = b.transform.Find("Text").GetComponent<Text>();
-            tx.text = "TestMission";
-            b.onClick.AddListener(TestGetMissionStartBall);
+            new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(buttonObject.transform);
+            Text label = button.transform.Find("Text").GetComponent<Text>();
+            label.text = "TestMission";
+            button.onClick.AddListener(TestGetMissionStartBall);
 
         }
         if (TestMissionButton != null)
@@ -144,7 +144,7 @@ public class GameDefManagerTest : MonoBehaviour
 
         if (GUI.Button(new Rect(x += strideX, y += strideY, w, h), "I18n"))
         {
-            var e = StrangeIocUtils.GetInstance<MessageSourceAccessor>();
+            var accessor = StrangeIocUtils.GetInstance<MessageSourceAccessor>();
             var locales = new[]
             {
                 Locale.SIMPLIFIED_CHINESE,
@@ -163,30 +163,30 @@ public class GameDefManagerTest : MonoBehaviour
                     // Sets the global locale before each lookup, so the last locale in the list
                     // stays active after the loop.
                     LocaleContextHolder.SetLocale(locale);
-                    var rst = e.GetMessage(message);
-                    Debug.Log($"[i18n] {locale} -- {message} -- {rst}");
+                    var text = accessor.GetMessage(message);
+                    Debug.Log($"[i18n] {locale} -- {message} -- {text}");
                 }
             }
         }
 
         if (GUI.Button(new Rect(x += strideX, y += strideY, w, h), "BeanUtils"))
         {
-            var afa = new RawDefMission();
-            afa.id = 66;
-            afa.goalBallId = 88;
+            var rawMission = new RawDefMission();
+            rawMission.id = 66;
+            rawMission.goalBallId = 88;
             var missionDef = new MissionDef();
             // Copies the matching fields from the raw record into the definition. The true flag is
             // passed as it stands.
-            BeanUtils.CopyProperties(afa, missionDef, true);
+            BeanUtils.CopyProperties(rawMission, missionDef, true);
             Debug.Log("[TEST] BeanUtils" + missionDef);
         }
 
         if (GUI.Button(new Rect(x += strideX, y += strideY, w, h), "BeanUtils2"))
         {
             // The same copy, but the source is a LitJson JsonData instead of a typed object.
-            var afa = JsonMapper.ToObject("{\"id\":1}");
+            var json = JsonMapper.ToObject("{\"id\":1}");
             var missionDef = new MissionDef();
-            BeanUtils.CopyProperties(afa, missionDef, true);
+            BeanUtils.CopyProperties(json, missionDef, true);
             Debug.Log("[TEST] BeanUtils2" + missionDef);
         }
     }
