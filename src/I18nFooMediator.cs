@@ -18,33 +18,32 @@ public class I18nFooMediator : I18nSupportedMediator
 		View.Init();
 		// Turned on so that OnLocaleChanged is called for this mediator.
 		this.LocaleChangedSupport = true;
-		var array = new[]
+		var codes = new[]
 		{
 			R.strings.common_collect,
 			R.strings.common_collect_ad,
 			R.strings.common_oxygen
 		};
-		var mY = 0;
-		var mX = 0;
-		var example1 = View.transform.Find("ExampleText");
-		foreach (var m in array) {
+		var y = 0;
+		var x = 0;
+		var exampleText = View.transform.Find("ExampleText");
+		foreach (var code in codes) {
 			// Each string gets its own copy of the template text, parented under the view.
-			var go = UnityEngine.Object.Instantiate(example1.gameObject);
+			var go = UnityEngine.Object.Instantiate(exampleText.gameObject);
 			go.transform.SetParent(View.transform);
 			var tr = go.GetComponent<RectTransform>();
-			// mY is increased before use, so the copies sit at y = 100, 200 and 300.
-			tr.localPosition = new Vector3(mX, mY += 100, 0);
+			// y is increased before use, so the copies sit at y = 100, 200 and 300.
+			tr.localPosition = new Vector3(x, y += 100, 0);
 			tr.sizeDelta = new Vector2(100, 50);
-			var e = go.GetComponent<Text>();
-			BindLabelText(e, m);
+			var label = go.GetComponent<Text>();
+			BindLabelText(label, code);
 		}
 		BindLabelText(this.View.ExampleText, R.strings.common_oxygen);
 		BindLabelText(this.View.ExampleButton, R.strings.common_sec_short);
 		BindLabelText(this.View.GameObjectText2, R.strings.common_start);
 
 		this.View.LoginButton.onClick.AddListener(OnLoginButtonClick);
-		var button = this.View.BallButton;
-		button.onClick.AddListener(OnBallButton);
+		this.View.BallButton.onClick.AddListener(OnBallButton);
 	}
 
 	void OnBallButton()
