@@ -18,7 +18,7 @@ public class BoxFullLevelNowCoinUIView : Panel
     public IEventDispatcher dispatcher  { set; get; }
 
     private GameObject GetBtnObj;
-    private GameObject GoOnBtObjn;
+    private GameObject GoOnBtnObj;
     private GameObject NowCoinUIText;
     
     internal void Init()
@@ -30,8 +30,8 @@ public class BoxFullLevelNowCoinUIView : Panel
             GetBtnObj = gameObject.transform.Find("ScreenAdaption_FullLevelNowCoinUI_Center").Find("GetBtn").gameObject;
             GetBtnObj.AddComponent<Button>().onClick.AddListener(OnClickGetBtn);
             
-            GoOnBtObjn = gameObject.transform.Find("ScreenAdaption_FullLevelNowCoinUI_Center").Find("GoOnBtn").gameObject;
-            GoOnBtObjn.AddComponent<Button>().onClick.AddListener(OnClickGoOnBtn);
+            GoOnBtnObj = gameObject.transform.Find("ScreenAdaption_FullLevelNowCoinUI_Center").Find("GoOnBtn").gameObject;
+            GoOnBtnObj.AddComponent<Button>().onClick.AddListener(OnClickGoOnBtn);
         }
         
         // The coin amount shown is the fixed parameter "1000", not a live balance.
