@@ -29,16 +29,16 @@ public class HexagonGameAccessPanel : Panel
         StrangeIocUtils.GetInstance<GameManager>().SetFlyingRedPackageScale(0);
         // 切换到渲染灰色模式
         StrangeIocUtils.GetInstance<GameManager>().ChangeCameraNotRenderEffect();
-        var RedG = GameObject.Find("RedGift");
-        if (RedG != null)
+        var redGift = GameObject.Find("RedGift");
+        if (redGift != null)
         {
-            RedG.transform.Find("RedGiftAccept").localScale = Vector3.zero;
+            redGift.transform.Find("RedGiftAccept").localScale = Vector3.zero;
         }
         transform.localPosition = new Vector3(0, 0, -250);
-        Canvas _canvasUI = GameObject.FindGameObjectWithTag("CanvasUI").GetComponent<Canvas>();
+        Canvas canvasUI = GameObject.FindGameObjectWithTag("CanvasUI").GetComponent<Canvas>();
         // The info rect is converted to Android screen space so the native ad layer can be placed
         // over it.
-        Rect rectRef = GuiUtils.GetRectInCanvas(info.GetComponent<RectTransform>(), _canvasUI, Camera.main, GuiUtils.SpaceType.AndroidScreen);
+        Rect rectRef = GuiUtils.GetRectInCanvas(info.GetComponent<RectTransform>(), canvasUI, Camera.main, GuiUtils.SpaceType.AndroidScreen);
         
         // 通知原生层原生广告创建
         StrangeIocUtils.GetInstance<GameManager>().dispatcher.Dispatch(RedGiftEvents.NativeAdShowReq,rectRef);
@@ -91,9 +91,9 @@ public class HexagonGameAccessPanel : Panel
                             }
                         }
 
-                        if (RedG != null)
+                        if (redGift != null)
                         {
-                            RedG.transform.Find("RedGiftAccept").localScale = Vector3.one;
+                            redGift.transform.Find("RedGiftAccept").localScale = Vector3.one;
 
                         }
                     });

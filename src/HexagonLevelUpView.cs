@@ -69,13 +69,13 @@ public class HexagonLevelUpView : Panel
                         {
                             enable = true;
                         }
-                        int itTimes = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1507);
+                        int intervalTimes = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1507);
                         if (enable)
                         {
                             if (isAccessGoal)
                             {
                                 // 调用成级插屏广告
-                                if(HexagonLevelUpMediator.ShowXpingIntervalTimes >= itTimes)
+                                if(HexagonLevelUpMediator.ShowXpingIntervalTimes >= intervalTimes)
                                 {
                                     // Set before the ad call so the game view knows an ad took the
                                     // player away.
@@ -99,7 +99,7 @@ public class HexagonLevelUpView : Panel
                                 AccessGoalManager.ResetLevelUp();
                                 StrangeIocUtils.GetInstance<GameManager>().ResetMerageInLevelOrAcessGoal(true);//因为有升级弹框出现，所以两次合并的最高级和达到目标的最高级都要重置为自己的最高级
 
-                                if (HexagonLevelUpMediator.ShowXpingIntervalTimes >= itTimes)
+                                if (HexagonLevelUpMediator.ShowXpingIntervalTimes >= intervalTimes)
                                 {
                                     HexagonGameView.isPlayingAddOut = true;
                                     adsService.ShowInterstitialAd(EventSource.WatchAdGetGift, () =>
