@@ -114,16 +114,16 @@ public class HallPanelView : Panel {
             index = 2;
         }
 
-        var file1 = R.paths.band_member + "/" + resId;
+        var path = R.paths.band_member + "/" + resId;
 
         if (resId == null) {
             // With no member the file is "0010", "0011" or "0012" under the band folder.
-            file1 = string.Format("{0}/001{1}", R.paths.band_member, index);
+            path = string.Format("{0}/001{1}", R.paths.band_member, index);
         }
 
-        var image = Resources.Load<Sprite>(file1);
-        if (image != null) {
-            imageComponent.sprite = image;
+        var sprite = Resources.Load<Sprite>(path);
+        if (sprite != null) {
+            imageComponent.sprite = sprite;
             imageComponent.SetNativeSize();
         }
     }
