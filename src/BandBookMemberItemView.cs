@@ -39,13 +39,13 @@ public class BandBookMemberItemView : MonoBehaviour {
 
         // unlockType 1 is a level number, 2 a number of full clears, 3 a number of ads; other
         // types leave the text unchanged.
-        if (member.def.unlockType == 1) {
+        if (member.def.unlockType == DalrorenConsts.UnlockMission) {
             LockedText.text = string.Format("第{0}关解锁", member.def.unlockParam);
         }
-        if (member.def.unlockType == 3) {
+        if (member.def.unlockType == DalrorenConsts.UnlockAds) {
             LockedText.text = string.Format("观看{0}个广告", member.def.unlockParam);
         }
-        if (member.def.unlockType == 2) {
+        if (member.def.unlockType == DalrorenConsts.UnlockDeath) {
             LockedText.text = string.Format("一猜到底通关{0}次", member.def.unlockParam);
         }
     }
