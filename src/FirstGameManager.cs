@@ -17,9 +17,9 @@ public class FirstGameManager
 
     public void InitFirstEnterGame()
     {
-        if(!PlayerPrefs.HasKey("IsFirstEnterGameKey123566554566"))
+        if(!PlayerPrefs.HasKey(GameConst.IsFirstEnterGameKey))
         {
-            PlayerPrefs.SetInt("IsFirstEnterGameKey123566554566", 4);
+            PlayerPrefs.SetInt(GameConst.IsFirstEnterGameKey, GameConst.FirstEnterGameKeyValue);
             PlayerPrefs.Save();
             Debug.LogError("第一次进入游戏");
         }
@@ -27,7 +27,7 @@ public class FirstGameManager
 
     public bool IsFirstEnterGame()
     {
-        if(PlayerPrefs.GetInt("IsFirstEnterGameKey123566554566") == 4)
+        if(PlayerPrefs.GetInt(GameConst.IsFirstEnterGameKey) == GameConst.FirstEnterGameKeyValue)
         {
             return true;
         }
@@ -36,6 +36,6 @@ public class FirstGameManager
 
     public void SetNotFirstEnterGame()
     {
-        PlayerPrefs.SetInt("IsFirstEnterGameKey123566554566", 5);
+        PlayerPrefs.SetInt(GameConst.IsFirstEnterGameKey, GameConst.NotFirstEnterGameKeyValue);
     }
 }

@@ -242,7 +242,7 @@ public class HexagonPlayerManager
         var json = JsonMapper.ToJson(ConvertPlayerToModel(_playerData));
         Debug.LogFormat("[Player] 保存玩家数据: {0}", json);
 
-        PlayerPrefs.SetString("PlayerDataKey", json);
+        PlayerPrefs.SetString(GameConst.PlayerDataKey, json);
     }
 
     public HexagonPlayerDataModel ConvertPlayerToModel(HexagonPlayerData playerData)
@@ -305,7 +305,7 @@ public class HexagonPlayerManager
     }
     private void LoadPlayerData()
     {
-        var rawData = PlayerPrefs.GetString("PlayerDataKey");
+        var rawData = PlayerPrefs.GetString(GameConst.PlayerDataKey);
         if (!string.IsNullOrWhiteSpace(rawData))
         {
             try
