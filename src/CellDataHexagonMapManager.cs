@@ -208,7 +208,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         // Walks up to three steps toward the upper left. Rows 0-3 and 4-6 shift their columns
         // differently, so the column step depends on which half the row is in; when row is 0 the
         // walk takes the else branch.
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         //如果在上部
         if (row <= 3 && row > 0) {
             for (int i = 1; i < 4; i++) {
@@ -224,7 +224,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                     break;
                 }
                 //满足条件则添加进集合
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         } else {
             //如果在下部，总为开发者左上
@@ -244,7 +244,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                     break;
                 }
                 //满足条件则添加进集合
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         }
     }
@@ -255,7 +255,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="row">Row.</param>
     /// <param name="col">Col.</param>
     private static void GetRightTopDataMerages(int row, int col, ref List<HexagonData<CellData>> merages) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         //如果在上部
         if (row <= 3 && row > 0) {
             for (int i = 1; i < 4; i++) {
@@ -267,7 +267,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         } else {
             //如果在下部，总为开发者左上
@@ -282,7 +282,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         }
     }
@@ -294,7 +294,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="col">Col.</param>
 
     private static void GetLeftBottomDataMerages(int row, int col, ref List<HexagonData<CellData>> merages) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         //如果在上部
         if (row <= 3 && row > 0) {
             for (int i = 1; i < 4; i++) {
@@ -308,7 +308,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         } else {
             //如果在下部，总为开发者左上
@@ -322,7 +322,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         }
     }
@@ -332,7 +332,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="row">Row.</param>
     /// <param name="col">Col.</param>
     private static void GetRightBottomDataMerages(int row, int col, ref List<HexagonData<CellData>> merages) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         //如果在上部
         if (row <= 3 && row > 0) {
             for (int i = 1; i < 4; i++) {
@@ -346,7 +346,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         } else {
             //如果在下部，总为开发者左上
@@ -358,7 +358,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                 if (data.Item2) {
                     break;
                 }
-                Merages(data, ref merages, v);
+                Merages(data, ref merages, value);
             }
         }
     }
@@ -369,7 +369,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="row">Row.</param>
     /// <param name="col">Col.</param>
     private static void GetLeftDataMerages(int row, int col, ref List<HexagonData<CellData>> merages) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         // Steps left across the row up to seven times and stops at the edge flag.
         for (int i = 0; i < 7; i++) {
             if (col > 0)
@@ -379,7 +379,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
             if (data.Item2) {
                 break;
             }
-            Merages(data, ref merages, v);
+            Merages(data, ref merages, value);
         }
     }
     /// <summary>
@@ -388,7 +388,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="row">Row.</param>
     /// <param name="col">Col.</param>
     private static void GetRightDataMerages(int row, int col, ref List<HexagonData<CellData>> merages) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         for (int i = 0; i < 7; i++) {
             // col can reach _map[row].Count here, so GetRightData has to report that as an edge.
             if (col < _map[row].Count)
@@ -398,7 +398,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
             if (data.Item2) {
                 break;
             }
-            Merages(data, ref merages, v);
+            Merages(data, ref merages, value);
         }
     }
 
@@ -423,7 +423,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// cells not yet in merageFilters, which is what stops it cycling.
     /// </summary>
     private static void MerageCollect(int row, int col, ref List<HexagonData<CellData>> merages, ref List<HexagonData<CellData>> merageFilters) {
-        int v = _map[row][col].data.num;
+        int value = _map[row][col].data.num;
         // _merageTemp is one static list shared by every recursion level, so a nested call clears
         // it while an outer loop may still be reading it; the outer loops rely on their Count
         // being re-read each step.
@@ -432,12 +432,12 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
             merages.Add(_map[row][col]);
         // Only the six adjacent neighbours are checked here, not the three-step lines that the
         // Get...DataMerages walkers scan.
-        Merages(GetLeftTopData(row, col), ref _merageTemp, v);
-        Merages(GetRightTopData(row, col), ref _merageTemp, v);
-        Merages(GetLeftData(row, col), ref _merageTemp, v);
-        Merages(GetRightData(row, col), ref _merageTemp, v);
-        Merages(GetLeftBottomData(row, col), ref _merageTemp, v);
-        Merages(GetRightBottomData(row, col), ref _merageTemp, v);
+        Merages(GetLeftTopData(row, col), ref _merageTemp, value);
+        Merages(GetRightTopData(row, col), ref _merageTemp, value);
+        Merages(GetLeftData(row, col), ref _merageTemp, value);
+        Merages(GetRightData(row, col), ref _merageTemp, value);
+        Merages(GetLeftBottomData(row, col), ref _merageTemp, value);
+        Merages(GetRightBottomData(row, col), ref _merageTemp, value);
 
         if (_merageTemp.Count > 0) {
 
@@ -501,8 +501,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         // MerageAgain needs one.
         MerageCollect(row, col, ref merages, ref  merageFilters);
 
-        HexagonData<CellData> count = merages.Find(p => p.row == row && p.col == col);
-        merages.Remove(count);
+        HexagonData<CellData> startCell = merages.Find(p => p.row == row && p.col == col);
+        merages.Remove(startCell);
         if (IsCanMearge(merages)) {
             // The merged cell goes up by one step. For example, a 3 next to two other 3s becomes a
             // 4, and those two neighbours are then cleared through AfterMerageClear.
@@ -525,8 +525,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
     /// <param name="col">列</param>
     public static bool MerageAgain(int row, int col, ref List<HexagonData<CellData>> merages, ref List<HexagonData<CellData>> merageFilters) {
         MerageCollect(row, col, ref merages, ref  merageFilters);
-        HexagonData<CellData> count = merages.Find(p => p.row == row && p.col == col);
-        merages.Remove(count);
+        HexagonData<CellData> startCell = merages.Find(p => p.row == row && p.col == col);
+        merages.Remove(startCell);
         if (IsCanAgainMearge(merages)) {
             // The repeated assignment makes no difference; it is a single increment.
             _map[row][col].data.num = _map[row][col].data.num = _map[row][col].data.num + 1;
@@ -565,8 +565,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         List<HexagonData<CellData>> merageFilter = new List<HexagonData<CellData>>();
         MerageCollect(row, col, ref merages, ref merageFilter);
         //除去自己当前格子
-        HexagonData<CellData> count = merages.Find(p => p.row == row && p.col == col);
-        merages.Remove(count);
+        HexagonData<CellData> startCell = merages.Find(p => p.row == row && p.col == col);
+        merages.Remove(startCell);
         for (int i = 0; i < merages.Count; i++) {
             UnityEngine.Debug.LogFormat("可以合并的坐标（{0}，{1}）", merages[i].row, merages[i].col);
         }
@@ -582,8 +582,8 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         List<HexagonData<CellData>> merages = new List<HexagonData<CellData>>();
         List<HexagonData<CellData>> merageFilter = new List<HexagonData<CellData>>();
         MerageCollect(row, col, ref merages, ref merageFilter);
-        HexagonData<CellData> count = merages.Find(p => p.row == row && p.col == col);
-        merages.Remove(count);
+        HexagonData<CellData> startCell = merages.Find(p => p.row == row && p.col == col);
+        merages.Remove(startCell);
         for (int i = 0; i < merages.Count; i++) {
             UnityEngine.Debug.LogFormat("可以合并的坐标（{0}，{1}）", merages[i].row, merages[i].col);
         }
@@ -677,7 +677,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         for (int i = 0; i < SlotsList.Count; i++) {
             SlotsList[i].GetComponent<ChessboardNodeView>().SetHighLight(true);
         }
-        List<HexagonPosition> ss = new List<HexagonPosition>();
+        List<HexagonPosition> shapes = new List<HexagonPosition>();
         bool isCan = false;
         for (int i = 0; i < views.Count; i++) {
             // Each piece cell takes the last free slot within range that no earlier piece cell
@@ -693,23 +693,23 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
             }
             poss.Add(place.Item2);
             //记录当前CellView形状
-            ss.Add(views[i].hexagonPosition);
+            shapes.Add(views[i].hexagonPosition);
         }
 
         /*
          * 判断已经放置的坐标是否符合规范
          */
         //1.如果当前形状来自单个六边形
-        if (ss.Count == 1) {
+        if (shapes.Count == 1) {
             return new Tuple<bool, List<Vector2>>(isCan, poss);
         }
 
         //2.如果当前形状来自两个六边形
-        if (ss.Count == 2) {
+        if (shapes.Count == 2) {
             // For a diagonal pair, the rows must differ by exactly one and the columns by no more
             // than one. Upper rows (below 3) and lower rows index their columns differently, so
             // the column rule changes with the row.
-            if ((ss[0] == HexagonPosition.LeftTop && ss[1] == HexagonPosition.RightBottom) || ss[0] == HexagonPosition.RightBottom && ss[1] == HexagonPosition.LeftTop) {
+            if ((shapes[0] == HexagonPosition.LeftTop && shapes[1] == HexagonPosition.RightBottom) || shapes[0] == HexagonPosition.RightBottom && shapes[1] == HexagonPosition.LeftTop) {
                 //减去一个单位是否等于某一个值，如果绝对值等于一则相邻。 做排除，如果同一行无法继续往上到下或者下到上。
                 if (poss[0].x == poss[1].x || Mathf.Abs(poss[0].y - poss[1].y) > 1 || Mathf.Abs(poss[0].x - poss[1].x) > 1) {
                     isCan = false;
@@ -760,7 +760,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                         }
                     }
                 }
-            } else if ((ss[0] == HexagonPosition.LeftBottom && ss[1] == HexagonPosition.RightTop) || ss[0] == HexagonPosition.RightTop && ss[1] == HexagonPosition.LeftBottom) {
+            } else if ((shapes[0] == HexagonPosition.LeftBottom && shapes[1] == HexagonPosition.RightTop) || shapes[0] == HexagonPosition.RightTop && shapes[1] == HexagonPosition.LeftBottom) {
                 //如果为德尔塔型
                 if (poss[0].x == poss[1].x || Mathf.Abs(poss[0].y - poss[1].y) > 1 || Mathf.Abs(poss[0].x - poss[1].x) > 1) {
                     isCan = false;
@@ -804,7 +804,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                         }
                     }
                 }
-            } else if ((ss[0] == HexagonPosition.Left && ss[1] == HexagonPosition.Right) || (ss[0] == HexagonPosition.Right && ss[1] == HexagonPosition.Left)) {
+            } else if ((shapes[0] == HexagonPosition.Left && shapes[1] == HexagonPosition.Right) || (shapes[0] == HexagonPosition.Right && shapes[1] == HexagonPosition.Left)) {
                 //如果为左右型
                 //同一列，且距离为1
                 if (Mathf.Abs(poss[0].x - poss[1].x) == 0 && Mathf.Abs(poss[0].y - poss[1].y) == 1) {
@@ -856,11 +856,11 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         }
         //插槽的大小
         float size = 55;
-        Vector2 minPistion3 = new Vector2(-1, -1);
+        Vector2 placePos = new Vector2(-1, -1);
         bool checkCan = false;
 
         if (!IsHasSingle()) {
-            return new Tuple<bool, Vector2>(checkCan, minPistion3);
+            return new Tuple<bool, Vector2>(checkCan, placePos);
         }
 
         //1.遍历
@@ -872,15 +872,15 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
                     // and only that one is added to filterList.
                     Vector2 pos = new Vector2(_map[i][j].row, _map[i][j].col);
                     if (!filterList.Contains(pos)) {
-                        minPistion3 = pos;
+                        placePos = pos;
                         checkCan = true;
                     }
                 }
             }
         }
         if (checkCan)
-            filterList.Add(minPistion3);
-        return new Tuple<bool, Vector2>(checkCan, minPistion3);
+            filterList.Add(placePos);
+        return new Tuple<bool, Vector2>(checkCan, placePos);
     }
 
     /// <summary>
