@@ -35,28 +35,28 @@ public class HexagonMapManager<T> where T : new()
     /// Adds a row only if that key is new; calling again for an existing row leaves its cells and
     /// data untouched.
     /// </summary>
-    public static void Init(int rowCount, int colCount, T data)
+    public static void Init(int row, int colCount, T data)
     {
         if (_map == null)
         {
             _map = new SortedDictionary<int, List<HexagonData<T>>>();
         }
 
-        if (!_map.ContainsKey(rowCount))
+        if (!_map.ContainsKey(row))
         {
             var newList = new List<HexagonData<T>>();
             for (int col = 0; col < colCount; col++)
             {
-                HexagonData<T> data1 = new HexagonData<T>();
-                data1.row = rowCount;
-                data1.col = col;
+                HexagonData<T> cell = new HexagonData<T>();
+                cell.row = row;
+                cell.col = col;
                 // Every cell in the row gets the same data instance, so for a reference type T,
                 // changing that object's fields changes every cell.
-                data1.data = data;
-                newList.Add(data1);
+                cell.data = data;
+                newList.Add(cell);
             }
 
-            _map.Add(rowCount, newList);
+            _map.Add(row, newList);
         }
     }
 
