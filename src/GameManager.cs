@@ -351,20 +351,19 @@ public class GameManager
                 var minCell = CellDataHexagonMapManager.GetMinValueCell();
                 if (minCell.data != rewardCell)
                 {
-                    var min = minCell;
-                    min.data.cellView.SetGoalActive(true);
+                    minCell.data.cellView.SetGoalActive(true);
                     // Marks the target so other logic treats it as being destroyed while the
                     // rocket is in flight. The map data is cleared only when the rocket lands, in
                     // the callback.
-                    min.data.cellView.isOnDestroy = true;
+                    minCell.data.cellView.isOnDestroy = true;
                     rewardCell.cellView.RocketFly(minCell.data.cellView.TargetRectTrans,
                         () =>
                         {
                             AudioPlayer.Instance.PlayAudio(AudioClipName.Knock);
-                            min.data.cellView.PlayClearEffect();
-                            min.data.cellView.Destroy();
-                            min.data.cellView.SetGoalActive(false);
-                            CellDataHexagonMapManager.ClearCellData(min.row, min.col);
+                            minCell.data.cellView.PlayClearEffect();
+                            minCell.data.cellView.Destroy();
+                            minCell.data.cellView.SetGoalActive(false);
+                            CellDataHexagonMapManager.ClearCellData(minCell.row, minCell.col);
                         });
                 }
             }
@@ -1132,8 +1131,7 @@ public class GameManager
         {
             if (UnityEngine.GameObject.Find("RedGift") != null)
             {
-                var rd = UnityEngine.GameObject.Find("RedGift").transform.Find("FlyRedGift/CircleBtn");
-                this.flyingRedPackage = rd.GetComponent<UnityEngine.UI.Image>();
+                this.flyingRedPackage = UnityEngine.GameObject.Find("RedGift").transform.Find("FlyRedGift/CircleBtn").GetComponent<UnityEngine.UI.Image>();
             }
             else
             {
@@ -1152,8 +1150,7 @@ public class GameManager
         {
             if (UnityEngine.GameObject.Find("RedGift") != null)
             {
-                var rd = UnityEngine.GameObject.Find("RedGift").transform.Find("FlyRedGift/CircleBtn");
-                this.flyingRedPackage = rd.GetComponent<UnityEngine.UI.Image>();
+                this.flyingRedPackage = UnityEngine.GameObject.Find("RedGift").transform.Find("FlyRedGift/CircleBtn").GetComponent<UnityEngine.UI.Image>();
             }
             else
             {
