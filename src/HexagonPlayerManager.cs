@@ -148,8 +148,7 @@ public class HexagonPlayerManager
     /// </summary>
     public void AddScore(int score)
     {
-        var tempScore = _playerData.Score + score;
-        UpdateScore(tempScore);
+        UpdateScore(_playerData.Score + score);
     }
 
     public void UpdateScore(int score)
@@ -274,7 +273,7 @@ public class HexagonPlayerManager
 
     public HexagonPlayerData ConvertPlayerModelToEntity(HexagonPlayerDataModel playerData)
     {
-        var player = new HexagonPlayerData(playerData.Level, playerData.Exp, playerData.MaxExp, playerData.Score, playerData.BestScore, playerData.Mission, playerData.LastMission, playerData.MaxLevel)
+        return new HexagonPlayerData(playerData.Level, playerData.Exp, playerData.MaxExp, playerData.Score, playerData.BestScore, playerData.Mission, playerData.LastMission, playerData.MaxLevel)
         {
             ChangeItemCount = playerData.ChangeItemCount,
             Coin = playerData.Coin,
@@ -288,7 +287,6 @@ public class HexagonPlayerManager
             UpdateAT = playerData.UpdateAT,
             MaxNum = playerData.MaxNum,
         };
-        return player;
     }
 
     private void LoadPlayer()
