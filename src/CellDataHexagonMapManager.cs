@@ -1063,8 +1063,7 @@ public class CellDataHexagonMapManager : HexagonMapManager<CellData> {
         for (int i = 0; i < _map.Count; i++) {
             // Rows are keyed by index, with one SaveData per cell, in the same order as _map.
             if (!maps.ContainsKey(i)) {
-                List<SaveData> saveDatas = new List<SaveData>();
-                maps[i] = saveDatas;
+                maps[i] = new List<SaveData>();
             }
             for (int j = 0; j < _map[i].Count; j++) {
                 SaveData saveData = new SaveData();

@@ -212,8 +212,7 @@ public class HexagonMissionManager
             if (!loadMap.ContainsKey(i))
             {
 
-                List<HexagonData<CellData>> list = new List<HexagonData<CellData>>();
-                loadMap[i] = list;
+                loadMap[i] = new List<HexagonData<CellData>>();
             }
 
             for (int j = 0; j < map[i].Count; j++)
