@@ -1,4 +1,4 @@
-using Libs.json;
+using LitJson;
 
 /// <summary>
 /// 成员信息

@@ -5,7 +5,7 @@ using System;
 using System.Text;
 using System.Linq;
 using System.Reflection;
-using Libs.json;
+using LitJson;
 using strange.extensions.context.api;
 using strange.extensions.dispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.api;

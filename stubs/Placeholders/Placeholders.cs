@@ -5,6 +5,5 @@ namespace DarkTonic.MasterAudio { public static class NamespacePlaceholder { } }
 namespace UnityEngine.SceneManagement { public static class NamespacePlaceholder { } }
 namespace UnityEngine.Rendering { public static class NamespacePlaceholder { } }
 namespace UnityEngine.TestTools { public static class NamespacePlaceholder { } }
-// Stand-in for the generated config library (cfg) and the older JSON library (Libs.json), also named only in a `using`.
+// Stand-in for the generated config library (cfg), also named only in a `using`.
 namespace cfg { public static class NamespacePlaceholder { } }
-namespace Libs.json { public static class NamespacePlaceholder { } }
