@@ -258,12 +258,12 @@ public class GameDefManager
 	/// <returns>The build number by identifier.</returns>
 	/// <param name="id">Identifier.</param>
 	public BuildNumberDef GetBuildNumberById(int id){
-		BuildNumberDef rewardDef = GetAllBuildNumberDefs ().Find (p => p.id == id);
-		if(rewardDef == null){
+		BuildNumberDef buildNumberDef = GetAllBuildNumberDefs ().Find (p => p.id == id);
+		if(buildNumberDef == null){
 			Debug.LogFormat ("buildNumbers配置表中不存在该id == {0}的数据", id);
 			return null;
 		}
-		return rewardDef;
+		return buildNumberDef;
 	}
 
     #endregion
@@ -285,13 +285,13 @@ public class GameDefManager
     /// <param name="id">Identifier.</param>
     public BuildShapeDef GetBuildShapeById(int id)
     {
-        BuildShapeDef rewardDef = GetAllBuildShapeDefs().Find(p => p.id == id);
-        if (rewardDef == null)
+        BuildShapeDef buildShapeDef = GetAllBuildShapeDefs().Find(p => p.id == id);
+        if (buildShapeDef == null)
         {
             Debug.LogFormat("buildShapes表中没有该id为{0}的数据", id);
             return null;
         }
-        return rewardDef;
+        return buildShapeDef;
     }
 
     /// <summary>
@@ -300,11 +300,11 @@ public class GameDefManager
     public int GetRandomShape()
     {
         // Rebuilds the weighted picker on every call; picks a row id, not shapeId.
-        List<BuildShapeDef> rewardDefs = GetAllBuildShapeDefs();
+        List<BuildShapeDef> buildShapeDefs = GetAllBuildShapeDefs();
         IntWeightGroupRandom<int> rgs = new IntWeightGroupRandom<int>();
-        foreach (var rewardDef in rewardDefs)
+        foreach (var buildShapeDef in buildShapeDefs)
         {
-            rgs.AddItem(rewardDef.weight, rewardDef.id);
+            rgs.AddItem(buildShapeDef.weight, buildShapeDef.id);
         }
         return rgs.Next();
     }
@@ -329,13 +329,13 @@ public class GameDefManager
     public GroupDef GetGroupByGroupId(int groupId)
     {
         // Matches on the row id, not a separate group field.
-        GroupDef rewardDef = GetAllGroupDef().Find(p => p.id == groupId);
-        if (rewardDef == null)
+        GroupDef groupDef = GetAllGroupDef().Find(p => p.id == groupId);
+        if (groupDef == null)
         {
             Debug.LogFormat("groups表中不存在该groupId == {0}的数据", groupId);
             return null;
         }
-        return rewardDef;
+        return groupDef;
     }
 
     /// <summary>
@@ -673,16 +673,16 @@ Debug.LogFormat ("missions表中不存在该id == {0}的数据", id);
 				// Not Specified Attr, Ignore.
 				continue;
 			}
-			string optionIdInt = attrs [0].Id.ToString();
+			string optionId = attrs [0].Id.ToString();
 			object oldPropValue = field.GetValue(gameOptionsObj);
 			// Fields without a matching key keep their current value, so a removed remote key does
 			// not revert to a default.
-			if (properties.ContainsKey (optionIdInt)) {
-				object tmpPropValue = ConvertUtils.ConvertTo(properties[optionIdInt], field.FieldType);
+			if (properties.ContainsKey (optionId)) {
+				object newPropValue = ConvertUtils.ConvertTo(properties[optionId], field.FieldType);
 				// Writes only on change; a conversion failure throws from here.
-				if (!ObjectUtils.NullSafeEquals(oldPropValue, tmpPropValue))
+				if (!ObjectUtils.NullSafeEquals(oldPropValue, newPropValue))
 				{
-					field.SetValue (gameOptionsObj, tmpPropValue);
+					field.SetValue (gameOptionsObj, newPropValue);
 				}
 			}
 		}
