@@ -149,8 +149,7 @@ public class GameDefManager
 		}
 		//未配置的等级沿用1级的升级经验
 		PlayerLevelDef pd = new PlayerLevelDef{id = playerLevel };
-		 long num = GetPlayerLevelDefByLevel(1).LevelUpExp;
-		 pd.LevelUpExp = num;
+		 pd.LevelUpExp = GetPlayerLevelDefByLevel(1).LevelUpExp;
 		 return pd;
 	}
 
@@ -383,8 +382,7 @@ public class GameDefManager
         if (weight != null && value != null)
         {
             int weightValue = (int)weight.GetValue(def);
-            int valueValue = (int)value.GetValue(def);
-            return valueValue;
+            return (int)value.GetValue(def);
         }
         // Reached only if value_1 fields are absent, and then caches an empty picker for the
         // group.
