@@ -37,7 +37,7 @@ public class GameDefManager
     private IDictionary<int , PlayerLevelDef> _playerLevelDefs ;
 
 	/// <summary>
-	/// Never filled or read in the shown code.
+	/// Never filled or read.
 	/// </summary>
 	private IDictionary<int, IntWeightGroupRandom<int>> _missionStartBallRandomMap = new Dictionary<int, IntWeightGroupRandom<int>>();
 
@@ -63,7 +63,7 @@ public class GameDefManager
 	//记录每组随机值
 	private IDictionary<int, IntWeightGroupRandom<int>> _hexagonGroupRandomMap = new Dictionary<int, IntWeightGroupRandom<int>>();
 	/// <summary>
-	/// Ascending size factors, not referenced by the shown methods.
+	/// Ascending size factors, not referenced by any method.
 	/// </summary>
 	private float[] _ballSizeFactorsAsc = new float[] {0.5f, 0.6f, 0.7f, 0.8f, 0.9f, 1f};
 

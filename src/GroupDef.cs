@@ -45,7 +45,7 @@ public class GroupDef : BasedDef
     
     
     /// <summary>
-    /// Weight for value_5; the summaries above name a frequency per pair, but no code shown here
+    /// Weight for value_5; the summaries above name a frequency per pair, but no code
     /// reads those.
     /// </summary>
     public int value_5_weight;

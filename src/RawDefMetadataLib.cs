@@ -80,7 +80,7 @@ public class RawDefMetadataLib : RawDefBased
     public List<RawDefBased> buildNumbers { get; set; }
     public List<RawDefBased> buildShapes { get; set; }
     /// <summary>
-    /// Raw group rows, presumably mapped to GroupDef elsewhere.
+    /// Raw group rows, mapped to GroupDef by GameDefManager.
     /// </summary>
     public List<RawDefBased> groups { get; set; }
 }
