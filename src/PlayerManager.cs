@@ -98,7 +98,7 @@ public class PlayerManager
     private void RecoverCoinOnTime()
     {
         // Returns false until the player loads.
-        if (this._player != null && this.AddCoinRecovery0(this._player))
+        if (this._player != null && this.AddCoinRecovery(this._player))
         {
             dispatcher.Dispatch(NotificationType.PlayerDataChanged, this._player);
         }
@@ -109,7 +109,7 @@ public class PlayerManager
     /// </summary>
     /// <param name="mPlayer"></param>
     /// <returns></returns>
-    private bool AddCoinRecovery0(Player mPlayer)
+    private bool AddCoinRecovery(Player mPlayer)
     {
         // 判断能否恢复
         if (mPlayer.coinRecoveryReadyAt <= DateTime.Now)
@@ -134,7 +134,7 @@ public class PlayerManager
             // tick.
             mPlayer.coin = mPlayer.coin +deltaCoin;
 
-            Debug.LogFormat("[Player] AddCoinRecovery0 {0}", mPlayer);
+            Debug.LogFormat("[Player] AddCoinRecovery {0}", mPlayer);
             // Returns true even when 0 is added, so a change event fires each period. This path
             // does not save.
             return true;
@@ -379,7 +379,7 @@ public class PlayerManager
         }
         
         // Grants at most one due refill at load, not time spent offline.
-        AddCoinRecovery0(mPlayer);
+        AddCoinRecovery(mPlayer);
     }
 
     /// <summary>
@@ -423,7 +423,7 @@ public class PlayerManager
             {
                 // Reverses ConvertMissionModelToEntity below; a duplicate type in the save keeps
                 // the last one.
-                result.AddMission(this.ConvertMissionModelToEntity(missionEntity));
+                result.AddMission(this.ConvertMissionEntityToModel(missionEntity));
             }
         }
 
@@ -435,7 +435,7 @@ public class PlayerManager
     /// </summary>
     /// <param name="source"></param>
     /// <returns></returns>
-    private Mission ConvertMissionModelToEntity(MissionData source)
+    private Mission ConvertMissionEntityToModel(MissionData source)
     {
         var result = new Mission()
         {
@@ -522,7 +522,6 @@ public class PlayerManager
         // 保存用户关卡数据
         if (source.missions != null)
         {
-            // Overload choice picks the Mission-to-MissionData converter.
             var missionEntities = source.missions.Collect(this.ConvertMissionModelToEntity);
             
             result.missions = missionEntities.ToArray();
