@@ -265,15 +265,15 @@ public class MissionManager
     {
         // dpRewards holds flat pairs of (minimum correct count, coins).
         if (gameOptions.dpRewards == null) return 0;
-        int[] array = gameOptions.dpRewards;
+        int[] dpRewards = gameOptions.dpRewards;
 
         int totalCoin = 0;
         // An odd trailing element is ignored. Pairs must rise in their minimums, because the last
         // matching pair wins.
-        for(int i = 0; i < array.Length / 2; i++)
+        for(int i = 0; i < dpRewards.Length / 2; i++)
         {
-            int minValue = array[i*2];
-            int value = array[i*2 + 1];
+            int minValue = dpRewards[i*2];
+            int value = dpRewards[i*2 + 1];
             if (yesCount >= minValue)
             {
                 // Example with {2,3,5,5,15,6,20,10}: 7 correct matches 2 and 5 and pays 5; 1
@@ -425,8 +425,8 @@ public class MissionManager
              }
              
              //option 随机
-             IList<int> tempList = new List<int>();
-             tempList.Add(answerSong.id);
+             IList<int> optionIds = new List<int>();
+             optionIds.Add(answerSong.id);
              List<SongDef> optionSongs = new List<SongDef>();
              optionSongs.Add(answerSong);
              var totalCount = sourceSongDef.Count;
@@ -437,9 +437,9 @@ public class MissionManager
              {
                  var idx = UnityEngine.Random.Range(0, totalCount);
                  var item = sourceSongDef[idx];
-                 if (!tempList.Contains(item.id))
+                 if (!optionIds.Contains(item.id))
                  {
-                     tempList.Add(item.id);
+                     optionIds.Add(item.id);
                      optionSongs.Add(item);
                  }
 
