@@ -10,11 +10,11 @@ public class GameOptionAttr : Attribute
     }
 
     /// <summary>
-    /// n is the option id matched against the string keys of the merged option pairs.
+    /// id is the option id matched against the string keys of the merged option pairs.
     /// </summary>
-    public GameOptionAttr (int n)
+    public GameOptionAttr (int id)
     {
-        Id = n;
+        Id = id;
     }
 
     /// <summary>
