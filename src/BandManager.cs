@@ -41,11 +41,11 @@ public class BandManager
             var member = row.GetInUseMember();
             if (member == null)
             {
-                foreach (var railMember in row.members)
+                foreach (var rowMember in row.members)
                 {
-                    if (railMember.state == BandMemberState.NotUsed)
+                    if (rowMember.state == BandMemberState.NotUsed)
                     {
-                        railMember.state = BandMemberState.InUse;
+                        rowMember.state = BandMemberState.InUse;
                         break;
                     }
                 }
