@@ -87,7 +87,7 @@ public class PlayerCommand : EventCommand
         Debug.Log($"[Metadata] OnGpvGameOptionsProperties. " + Mmo.ObjectUtils.NullSafeToString(e.data, true));
         // The payload must be a string-to-string dictionary of remote properties; other types
         // throw on the cast.
-        var fields = (IDictionary<string, string>)e.data;
-        gameDefManager.UpdateRemoteProperties(fields);
+        var properties = (IDictionary<string, string>)e.data;
+        gameDefManager.UpdateRemoteProperties(properties);
     }
 }
