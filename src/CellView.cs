@@ -435,19 +435,19 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
     private void CellRotateFunction(Vector3 position)
     {
         _airplaneImage.gameObject.SetActive(false);
-        GameObject copy = Model.gameObject;
+        GameObject model = Model.gameObject;
         // Pushes the model to local z -60 so that it draws in front of neighbouring tiles during
         // the flight.
-        copy.transform.localPosition=new Vector3(copy.transform.localPosition.x,copy.transform.localPosition.y,-60);
-        Vector2 path = position - copy.transform.position;
+        model.transform.localPosition=new Vector3(model.transform.localPosition.x,model.transform.localPosition.y,-60);
+        Vector2 path = position - model.transform.position;
         
         float horAngle = Vector3.Angle(path.normalized, Vector3.right);
         horAngle = path.x > 0 ? horAngle * -1 : horAngle;
 
         float verAngle = Vector3.Angle(path.normalized, Vector3.up);
         verAngle = path.y > 0 ? verAngle * -1 : verAngle;
-        float x = position.x - copy.transform.position.x;
-        float y = position.y - copy.transform.position.y;
+        float x = position.x - model.transform.position.x;
+        float y = position.y - model.transform.position.y;
         Vector3 rot = Vector3.zero;
         if (y>-10 && y<10)
         {
@@ -470,7 +470,7 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
 
         forwardV3 = forwardV3.normalized * 200;
         
-        copyCat = copy.transform;
+        copyCat = model.transform;
         CheckBack = true;
     }
     
@@ -788,9 +788,9 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
         
         Vector3 path1 = targetTrans.position - transform.position;
         float zAngle = Vector3.Angle(path1.normalized, Vector3.up);
-        float xAngle = Vector3.Dot(Vector3.up, Vector3.Cross(path1, Vector3.up)) < 0 ? -1 : 1;
+        float angleSign = Vector3.Dot(Vector3.up, Vector3.Cross(path1, Vector3.up)) < 0 ? -1 : 1;
 
-        zAngle = zAngle * xAngle;
+        zAngle = zAngle * angleSign;
 
         Vector3 MidwayPoint = 返回中转点(path1)+返回到中转向量的增量(path1);
 
@@ -829,16 +829,16 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
                                 huojian.transform.GetChild(0).GetComponent<Renderer>().material.SetColor("Albedo",newC);
                                 huojian.transform.GetChild(0).GetComponent<Renderer>().material.color=newC;
                                 UnityEngine.Object.Destroy(huojian, 2f);
-                                GameObject copy1 = (GameObject) UnityEngine.Object.Instantiate(
+                                GameObject endEffect = (GameObject) UnityEngine.Object.Instantiate(
 	                                Resources.Load("Prefabs/Hexagon/hebingjieshu"));
-                                copy1.transform.SetParent(transform);
-                                copy1.transform.position = new Vector3(targetTrans.position.x,
+                                endEffect.transform.SetParent(transform);
+                                endEffect.transform.position = new Vector3(targetTrans.position.x,
 	                                targetTrans.position.y, 0);
-                                copy1.transform.localPosition = new Vector3(copy1.transform.localPosition.x,
-	                                copy1.transform.localPosition.y, -200);
-                                copy1.transform.localScale = new Vector3(150f, 150, 150);
-                                copy1.transform.localEulerAngles = new Vector3(90, 0, 0);
-                                UnityEngine.Object.Destroy(copy1, 1f);
+                                endEffect.transform.localPosition = new Vector3(endEffect.transform.localPosition.x,
+	                                endEffect.transform.localPosition.y, -200);
+                                endEffect.transform.localScale = new Vector3(150f, 150, 150);
+                                endEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
+                                UnityEngine.Object.Destroy(endEffect, 1f);
                             
                                 StrangeIocUtils.GetInstance<GameManager>().dispatcher
 	                                .Dispatch(HexagonGameView.Events.Vibrates);
@@ -890,9 +890,9 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
         Vector3 path1 =targetRectTr.position - transform.position;
         
         float zAngle = Vector3.Angle(path1.normalized, Vector3.up);
-        float xAngle = Vector3.Dot(Vector3.up, Vector3.Cross(path1, Vector3.up)) < 0 ? -1 : 1;
+        float angleSign = Vector3.Dot(Vector3.up, Vector3.Cross(path1, Vector3.up)) < 0 ? -1 : 1;
 
-        zAngle = zAngle * xAngle;
+        zAngle = zAngle * angleSign;
 
         Vector3 MidwayPoint =返回中转点(path1,targetRectTr)+返回到中转向量的增量(path1);
 
@@ -935,16 +935,16 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
                 huojian.transform.GetChild(0).GetComponent<Renderer>().material.SetColor("Albedo",newC);
                 huojian.transform.GetChild(0).GetComponent<Renderer>().material.color=newC;
                 UnityEngine.Object.Destroy(huojian, 2f);
-                GameObject copy1 = (GameObject) UnityEngine.Object.Instantiate(
+                GameObject endEffect = (GameObject) UnityEngine.Object.Instantiate(
 	                Resources.Load("Prefabs/Hexagon/hebingjieshu"));
-                copy1.transform.SetParent(transform);
-                copy1.transform.position = new Vector3(targetRectTr.position.x,
+                endEffect.transform.SetParent(transform);
+                endEffect.transform.position = new Vector3(targetRectTr.position.x,
 	                targetRectTr.position.y, 0);
-                copy1.transform.localPosition = new Vector3(copy1.transform.localPosition.x,
-	                copy1.transform.localPosition.y, -200);
-                copy1.transform.localScale = new Vector3(150f, 150, 150);
-                copy1.transform.localEulerAngles = new Vector3(90, 0, 0);
-                UnityEngine.Object.Destroy(copy1, 1f);
+                endEffect.transform.localPosition = new Vector3(endEffect.transform.localPosition.x,
+	                endEffect.transform.localPosition.y, -200);
+                endEffect.transform.localScale = new Vector3(150f, 150, 150);
+                endEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
+                UnityEngine.Object.Destroy(endEffect, 1f);
                                 
                 StrangeIocUtils.GetInstance<GameManager>().dispatcher
                     .Dispatch(HexagonGameView.Events.Vibrates);
@@ -1296,7 +1296,7 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
     /// <summary>
     /// 移除点击函数.
     /// </summary>
-    public void removeClickFunciton(CellView e)
+    public void removeClickFunciton(CellView cellPressed)
     {
         if (transform.Find("Bg").GetComponent<Button>() != null)
         {
@@ -1312,18 +1312,18 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
             }
         }
 
-        if (e != null)
+        if (cellPressed != null)
         {
             
-            if(e==this)
+            if(cellPressed==this)
             {
                 if (AirPlaneClickOn)
                 {
                     GameManager.AdPlaneIsOn = false;
                     GameManager.AdPlaneButton = null;
-                    int scrterm = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1402);
-                    Debug.LogFormat("开始为广告飞机检测运行倒计时--{0}",scrterm);
-                    ITimer timer=TimerManagerService.Instance.CreateOrRestartTimer(TimerId.AdPlaneDelay,scrterm);
+                    int runTime = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1402);
+                    Debug.LogFormat("开始为广告飞机检测运行倒计时--{0}",runTime);
+                    ITimer timer=TimerManagerService.Instance.CreateOrRestartTimer(TimerId.AdPlaneDelay,runTime);
                     if(timer!=null)
                     {
                         timer.AddCompleteListener((() => {
@@ -1339,16 +1339,16 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
 
                 hammerGo.transform.DOLocalRotate(new Vector3(0, 0, 18), .25f, RotateMode.Fast).SetEase(Ease.InQuart).OnComplete((() =>
                 {
-                    GameObject copy1 = (GameObject) UnityEngine.Object.Instantiate(
+                    GameObject endEffect = (GameObject) UnityEngine.Object.Instantiate(
                         Resources.Load("Prefabs/Hexagon/hebingJieshu"));
-                    copy1.transform.SetParent(transform);
-                    copy1.transform.localPosition = new Vector3(0, 0,  -200);
-                    copy1.transform.localScale = new Vector3(250, 250, 250);
-                    copy1.transform.eulerAngles = new Vector3( 90, 0, 0);
+                    endEffect.transform.SetParent(transform);
+                    endEffect.transform.localPosition = new Vector3(0, 0,  -200);
+                    endEffect.transform.localScale = new Vector3(250, 250, 250);
+                    endEffect.transform.eulerAngles = new Vector3( 90, 0, 0);
                     // Moved to the parent so the effect outlives this tile, which is destroyed
                     // right after.
-                    copy1.transform.SetParent(transform.parent);
-                    UnityEngine.Object.Destroy(copy1, 1f);
+                    endEffect.transform.SetParent(transform.parent);
+                    UnityEngine.Object.Destroy(endEffect, 1f);
                     //消失
 
                     var slot = GetComponentInParent<Slot>();
@@ -1522,14 +1522,14 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
     
     public void PlayClearEffect()
     {
-	    GameObject copy1 = (GameObject) UnityEngine.Object.Instantiate(
+	    GameObject endEffect = (GameObject) UnityEngine.Object.Instantiate(
 		    Resources.Load("Prefabs/Hexagon/hebingjieshu"));
-	    copy1.transform.SetParent(transform);
-	    copy1.transform.position = new Vector3( transform.position.x,
+	    endEffect.transform.SetParent(transform);
+	    endEffect.transform.position = new Vector3( transform.position.x,
 		    transform.position.y, -200);
-	    copy1.transform.localScale = new Vector3(300, 300, 300  );
-	    copy1.transform.localEulerAngles = new Vector3(90, 0, 0);
-	    UnityEngine.Object.Destroy(copy1, 1f);
+	    endEffect.transform.localScale = new Vector3(300, 300, 300  );
+	    endEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
+	    UnityEngine.Object.Destroy(endEffect, 1f);
     }
 
     #endregion
@@ -1539,22 +1539,22 @@ public class CellView : MonoBehaviour,ISerializable,IPointerDownHandler,IPointer
     
     private void fasanEffect( )
     {
-	    GameObject waveEffect = (GameObject) Instantiate(Resources.Load("Prefabs/Hexagon/fasan"));
-	    waveEffect.transform.SetParent(transform);
-	    waveEffect.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z-200);
-	    waveEffect.transform.localScale = new Vector3(300, 300, 300);
-	    waveEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
-	    Destroy(waveEffect, 1f);
+	    GameObject effect = (GameObject) Instantiate(Resources.Load("Prefabs/Hexagon/fasan"));
+	    effect.transform.SetParent(transform);
+	    effect.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z-200);
+	    effect.transform.localScale = new Vector3(300, 300, 300);
+	    effect.transform.localEulerAngles = new Vector3(90, 0, 0);
+	    Destroy(effect, 1f);
     }
      
     private void qibaoEffect( )
     {
-	    GameObject waveEffect = (GameObject) Instantiate(Resources.Load("Prefabs/Hexagon/hebingJieshu"));
-	    waveEffect.transform.SetParent(transform);
-	    waveEffect.transform.position = new Vector3(transform.position.x, transform.position.y, -200);
-	    waveEffect.transform.localScale = new Vector3(150f, 150, 150);
-	    waveEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
-	    Destroy(waveEffect, 1f);
+	    GameObject effect = (GameObject) Instantiate(Resources.Load("Prefabs/Hexagon/hebingJieshu"));
+	    effect.transform.SetParent(transform);
+	    effect.transform.position = new Vector3(transform.position.x, transform.position.y, -200);
+	    effect.transform.localScale = new Vector3(150f, 150, 150);
+	    effect.transform.localEulerAngles = new Vector3(90, 0, 0);
+	    Destroy(effect, 1f);
     }
      
     private void waveEffect( )
