@@ -387,8 +387,7 @@ public class HexagonGameView : Panel
             }
         else
             {
-                int num = StrangeIocUtils.GetInstance<GameDefManager>().GetAllMissionDef().First().GoalValue;
-                SetGoalNum(num);
+                SetGoalNum(StrangeIocUtils.GetInstance<GameDefManager>().GetAllMissionDef().First().GoalValue);
                 return;
             }
             SetCoin(playerData.Coin);
@@ -568,40 +567,40 @@ public class HexagonGameView : Panel
                              else
                              {
                                  var totalScale = allCell[0].Model.localScale;
-                                 foreach (var i in allCell)
+                                 foreach (var cell in allCell)
                                  {
                                      // Each cell gets its own random scale boost in the range -200
                                      // to 2000 added to the first cell's model scale, and all then
                                      // shrink back to that scale.
-                                     var zdis = UnityEngine.Random.Range(-200, 2000);
-                                     i.transform.DOLocalMoveZ(UnityEngine.Random.Range(-80, -60), 0.1f);
-                                     i.Model.DOScale(new Vector3(totalScale.x + zdis, totalScale.y + zdis, totalScale.z + zdis), 0.3f).OnComplete(() =>
+                                     var scaleBoost = UnityEngine.Random.Range(-200, 2000);
+                                     cell.transform.DOLocalMoveZ(UnityEngine.Random.Range(-80, -60), 0.1f);
+                                     cell.Model.DOScale(new Vector3(totalScale.x + scaleBoost, totalScale.y + scaleBoost, totalScale.z + scaleBoost), 0.3f).OnComplete(() =>
                                      {
                                          GameObject puff = Instantiate(Resources.Load("Prefabs/Hexagon/fasan")) as GameObject;
-                                         puff.transform.SetParent(i.transform);
-                                         puff.transform.position = new Vector3(i.transform.position.x, i.transform.position.y, i.transform.position.z - 50);
+                                         puff.transform.SetParent(cell.transform);
+                                         puff.transform.position = new Vector3(cell.transform.position.x, cell.transform.position.y, cell.transform.position.z - 50);
                                          puff.transform.localScale = new Vector3(300, 300, 300);
                                          puff.transform.localEulerAngles = new Vector3(90, 0, 0);
                                          GameObject.Destroy(puff, 1);
-                                         i.temoporaryTween = i.Model.DOLocalRotate(new Vector3(i.Model.localEulerAngles.x + 360, i.Model.localEulerAngles.y, i.Model.localEulerAngles.z), 0.25f, RotateMode.FastBeyond360)
+                                         cell.temoporaryTween = cell.Model.DOLocalRotate(new Vector3(cell.Model.localEulerAngles.x + 360, cell.Model.localEulerAngles.y, cell.Model.localEulerAngles.z), 0.25f, RotateMode.FastBeyond360)
                                          .SetEase(Ease.Linear).SetLoops(2, LoopType.Incremental);
-                                         i.Model.DOScale(totalScale, 0.6f).OnComplete(() =>
+                                         cell.Model.DOScale(totalScale, 0.6f).OnComplete(() =>
                                          {
-                                             if (i.transform.GetComponent<Rigidbody2D>() != null)
+                                             if (cell.transform.GetComponent<Rigidbody2D>() != null)
                                              {
-                                                 Destroy(i.transform.GetComponent<Rigidbody2D>());
+                                                 Destroy(cell.transform.GetComponent<Rigidbody2D>());
                                              }
 
                                              // The spin tween is stored on the cell so it can be
                                              // killed here and the cell reset flat before its
                                              // model is rebuilt.
-                                             i.temoporaryTween.Kill();
-                                             i.temoporaryTween = null;
-                                             i.transform.localEulerAngles = Vector3.zero;
-                                             i.transform.localPosition = Vector3.zero;
-                                             i.transform.Find("Bg").localEulerAngles = Vector3.zero;
-                                             i.SetNumber(i.num, false);
-                                             i.ResetModel(true);
+                                             cell.temoporaryTween.Kill();
+                                             cell.temoporaryTween = null;
+                                             cell.transform.localEulerAngles = Vector3.zero;
+                                             cell.transform.localPosition = Vector3.zero;
+                                             cell.transform.Find("Bg").localEulerAngles = Vector3.zero;
+                                             cell.SetNumber(cell.num, false);
+                                             cell.ResetModel(true);
                                          });
                                      });
                                  }
@@ -636,9 +635,9 @@ public class HexagonGameView : Panel
                                      goalEffect.transform.localScale = new Vector3(250, 250, 250);
                                      goalEffect.transform.localEulerAngles = new Vector3(90, 0, 0);
                                      GameObject.Destroy(goalEffect, 1);
-                                     foreach (var i in allCell)
+                                     foreach (var cell in allCell)
                                      {
-                                         i.transform.localPosition = Vector3.zero;
+                                         cell.transform.localPosition = Vector3.zero;
                                      }
                                  });
                                  //------------------------------------
@@ -646,9 +645,9 @@ public class HexagonGameView : Panel
                                  {
                                      // Cells are reset to the slot center again after the
                                      // background fade, as the bounce above moves them on z.
-                                     foreach (var i in allCell)
+                                     foreach (var cell in allCell)
                                      {
-                                         i.transform.localPosition = Vector3.zero;
+                                         cell.transform.localPosition = Vector3.zero;
                                      }
 
                                      if (GameManager.AdPlaneButton != null)
@@ -989,13 +988,13 @@ public class HexagonGameView : Panel
         Transform chessboard = transform.Find("Chessboard");
         Transform BG = transform.Find("Bg");
         List<Vector3> positions = new List<Vector3>();
-        int seed = 15;
-        int seed2 = 12;
+        int rangeX = 15;
+        int rangeY = 12;
         for (int i = 0; i < 10; i++)
         {
-            positions.Add(new Vector3(UnityEngine.Random.Range(-seed, seed), UnityEngine.Random.Range(-seed2, seed2), 0));
-            seed -= 1;
-            seed2 -= 1;
+            positions.Add(new Vector3(UnityEngine.Random.Range(-rangeX, rangeX), UnityEngine.Random.Range(-rangeY, rangeY), 0));
+            rangeX -= 1;
+            rangeY -= 1;
         }
 
         List<float> times = new List<float>();
@@ -1061,9 +1060,9 @@ public class HexagonGameView : Panel
         HammerNoticeBg.transform.localScale = Vector3.one;
         HammerNoticeBg.transform.localPosition = new Vector3(0, -375, -150);
         // Only cells present now get the handler. Cells made during selection have none.
-        foreach (var i in cellTable.GetComponentsInChildren<CellView>())
+        foreach (var cell in cellTable.GetComponentsInChildren<CellView>())
         {
-            i.addClickFunction();
+            cell.addClickFunction();
         }
     }
 
@@ -1102,9 +1101,9 @@ public class HexagonGameView : Panel
 
         // Every cell had a click handler added at start. Each one is told which cell was pressed,
         // or null on cancel, when the handlers are removed.
-        foreach (var i in cellTable.GetComponentsInChildren<CellView>())
+        foreach (var cell in cellTable.GetComponentsInChildren<CellView>())
         {
-            i.removeClickFunciton(cellPressed);
+            cell.removeClickFunciton(cellPressed);
         }
     }
     private bool curneedHammer = false;
