@@ -11,7 +11,7 @@ public class ChessboardView : MonoBehaviour
     /// <summary>
     /// Seven rows to match the row loop in CreateNodes; the inner arrays are never allocated here.
     /// </summary>
-    private ChessboardNodeView[][] _nodeViews = new ChessboardNodeView[7][];
+    private ChessboardNodeView[][] _nodeViews = new ChessboardNodeView[HexagonConsts.ChessMaxRow][];
 
     private HexagonViewFactory _hexagonViewFactory;
     private GameObject chessboardNodePrefab;
@@ -26,7 +26,7 @@ public class ChessboardView : MonoBehaviour
     {
         // Each row runs from RowStarts[row] for RowVols[row] columns, so rows may start at
         // different column indices.
-        for (int rowIndex = 0; rowIndex < 7; rowIndex++)
+        for (int rowIndex = 0; rowIndex < HexagonConsts.ChessMaxRow; rowIndex++)
         {
             int colStart = HexagonConsts.RowStarts[rowIndex];
             int colVol = HexagonConsts.RowVols[rowIndex];

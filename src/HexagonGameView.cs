@@ -80,8 +80,8 @@ public class HexagonGameView : Panel
     public Transform _tipsParent;
     public GameObject GameMask;
 
-    private int _chessMaxRow = 7;
-    private int _chessMaxCol = 7;
+    private int _chessMaxRow = HexagonConsts.ChessMaxRow;
+    private int _chessMaxCol = HexagonConsts.ChessMaxCol;
     private int[] _rowMaxVol = new int[] { 4, 5, 6, 7, -6, -5, -4 };
 
     public InputField inputField;
