@@ -86,11 +86,11 @@ public class HexagonGameMediator : BasedMediator
     {
         // Flags an ad in progress before ShowRewarded so the view can tell an ad is running.
         HexagonGameView.isPlayingAddOut=true;
-        var t = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1402);
-        Debug.LogFormat("开始为广告飞机检测运行倒计时--{0}", t);
+        var runTime = StrangeIocUtils.GetInstance<GameDefManager>().GetGameOptionInt(1402);
+        Debug.LogFormat("开始为广告飞机检测运行倒计时--{0}", runTime);
         // Option 1402 sets the countdown in seconds; AirPlaneTimeCheckPass becomes true when it
         // ends, whether or not the ad completes.
-        var timer = TimerManagerService.Instance.CreateOrRestartTimer(TimerId.AdPlaneDelay, t);
+        var timer = TimerManagerService.Instance.CreateOrRestartTimer(TimerId.AdPlaneDelay, runTime);
         if (timer != null)
         {
             timer.AddCompleteListener(() =>
