@@ -32,8 +32,8 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 	private Vector3 startToCenter; //指针和格子中心的距离
 	private RectTransform canvasR;    //canvasor
 
-	private float timeLimit = 0;
-	private float timeLimit2 = 0;
+	private float dragLockTime = 0;
+	private float pressTime = 0;
 	/// <summary>
 	/// Seconds the shared drag/rotate lock may stay set before Update releases it.
 	/// </summary>
@@ -222,9 +222,8 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 		panel.DestroyHandPrefab();
 		pointdown = true;
 		
-		var newUIp = eventData.position;
 		Vector2 endPosition;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasR,newUIp,eventData.enterEventCamera,out endPosition);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(canvasR,eventData.position,eventData.enterEventCamera,out endPosition);
 		// Lifts the piece 80 units above the pointer so the finger does not hide it.
 		transform.localPosition = new Vector3(endPosition.x, endPosition.y) - startUIp + new Vector3(0,80);
 		for (int i = 0; i < _cellViews.Count; i++)
@@ -249,15 +248,15 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 		{
 			// Releases the shared click/drag lock after checkLimit seconds, so one missed reset
 			// cannot block input for good.
-			timeLimit += Time.deltaTime;
-			if (timeLimit > checkLimit)
+			dragLockTime += Time.deltaTime;
+			if (dragLockTime > checkLimit)
 			{
 				RotateCellDataManager.ResetDrag();
 			}
 		}
 		else
 		{
-			timeLimit = 0;
+			dragLockTime = 0;
 		}
 		if (pointdown)
 		{
@@ -269,7 +268,7 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 				}
 			}
             // Time the pointer has been held; OnPointerUp uses it to tell a tap from a drag.
-            timeLimit2 += Time.deltaTime;
+            pressTime += Time.deltaTime;
         }
     }
 	public void OnPointer(PointerEventData eventData)
@@ -284,11 +283,11 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 	{
 		pointdown = false;
 		// Only a press of at most 0.1 s counts as a rotate tap; longer holds are treated as drags.
-		if (timeLimit2 > 0 && timeLimit2 <= 0.1f)
+		if (pressTime > 0 && pressTime <= 0.1f)
 		{
 			JudgeCellGroupRotate();
 		}
-		timeLimit2 = 0;
+		pressTime = 0;
 		for (int i = 0; i < _cellViews.Count; i++)
 		{
 			
@@ -340,8 +339,7 @@ public class CellGroupView : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDr
 		}
         // Checks placement again at release so the result matches the final pointer position.
         var result = IsCanPlace();
-        bool isOk = result.Item1;
-        if (isOk)
+        if (result.Item1)
         {
 	        StrangeIocUtils.GetInstance<GameManager>().dispatcher.Dispatch(GameEventType.Place, new PlaceData(result.Item2 , _cellViews ,this.gameObject));
         }
