@@ -192,12 +192,12 @@ public class HexagonViewFactory
 
         }
 
-        GameObject obj = GameObject.Instantiate(GetCellGroupPrefab(shapeType), parent);
-        obj.GetComponent<CellGroupView>().Init(shapeType, groupId);
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localRotation = Quaternion.Euler(Vector3.zero);
-        obj.transform.localScale = Vector3.one;
-        CurrentGroupView = obj.GetComponent<CellGroupView>();
+        GameObject groupObject = GameObject.Instantiate(GetCellGroupPrefab(shapeType), parent);
+        groupObject.GetComponent<CellGroupView>().Init(shapeType, groupId);
+        groupObject.transform.localPosition = Vector3.zero;
+        groupObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        groupObject.transform.localScale = Vector3.one;
+        CurrentGroupView = groupObject.GetComponent<CellGroupView>();
 
     }
 
@@ -233,12 +233,12 @@ public class HexagonViewFactory
     }
     public CellView BuildCellSingle(Transform parent, int num)
     {
-        GameObject obj = GameObject.Instantiate(cellPrefab);
-        obj.transform.SetParent(parent);
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localScale = Vector3.one;
-        obj.transform.localRotation = Quaternion.Euler(Vector3.zero);
-        var cv = obj.GetComponent<CellView>();
+        GameObject cellObject = GameObject.Instantiate(cellPrefab);
+        cellObject.transform.SetParent(parent);
+        cellObject.transform.localPosition = Vector3.zero;
+        cellObject.transform.localScale = Vector3.one;
+        cellObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
+        var cv = cellObject.GetComponent<CellView>();
         // A new cell is created unlit; the caller decides when to highlight it.
         cv.InitByNumber(num, true);
         cv.SetHighLight(false);
@@ -250,15 +250,13 @@ public class HexagonViewFactory
     /// </summary>
     public CellGroupView BuildGroupTwo(ShapeType showType, int num1, int num2)
     {
-        GameObject obj = GameObject.Instantiate(cellGroupPrefab);
-        return obj.GetComponent<CellGroupView>();
+        return GameObject.Instantiate(cellGroupPrefab).GetComponent<CellGroupView>();
 
 
     }
     public GameObject BuildCellView()
     {
-        GameObject obj = GameObject.Instantiate(cellPrefab);
-        return obj;
+        return GameObject.Instantiate(cellPrefab);
     }
 
     GameDefManager gameDefManager;
