@@ -92,7 +92,7 @@ public class TimerManager
     /// <summary>
     /// Pauses every timer; ContinueAll resumes them.
     /// </summary>
-    public void StopAll()
+    public void PauseAll()
     {
         foreach (var timer in _timers.Values)
         {

@@ -34,12 +34,12 @@ public class TimerManagerService : MonoBehaviour
 
     public void PauseAll()
     {
-        _timerManager.StopAll();
+        _timerManager.PauseAll();
     }
 
     public void StopAll()
     {
-        _timerManager.StopAll();
+        _timerManager.PauseAll();
     }
 
     private void Update()
