@@ -112,7 +112,7 @@ public class AudioPlayer : MonoBehaviour
     public void StartPlayMusic(String res) {
         // Remembered before loading; the load may finish asynchronously for http locations.
         _lastMusicRes = res;
-        LoadAudioClip1(res, PlayMusic);
+        LoadAudioClipFromLocation(res, PlayMusic);
     }
 
     /// <summary>
@@ -151,7 +151,7 @@ public class AudioPlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Coroutine loader; StartPlayMusic uses LoadAudioClip1 instead, so this runs only if started
+    /// Coroutine loader; StartPlayMusic uses LoadAudioClipFromLocation instead, so this runs only if started
     /// elsewhere.
     /// </summary>
     IEnumerator LoadAudioClip(String res, LoadCallback callback) {
@@ -176,7 +176,7 @@ public class AudioPlayer : MonoBehaviour
     /// http locations stream as MPEG; anything else is treated as a Resources path, and a null clip
     /// is passed on if it is not found.
     /// </summary>
-    private void LoadAudioClip1(String location, LoadCallback onLoadCompleted) {
+    private void LoadAudioClipFromLocation(String location, LoadCallback onLoadCompleted) {
         Debug.LogFormat("Load Resource location. {0}", location);
         if (location.StartsWith(SongResourceLoader.HTTP_PREFIX)) {
             var operation = UnityWebRequestMultimedia.GetAudioClip(location, AudioType.MPEG);
