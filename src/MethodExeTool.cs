@@ -16,8 +16,7 @@ public static class MethodExeTool
 			// destroyed, for example after a scene change.
 			if (_script == null)
 			{
-				var obj = new GameObject("toolObj");
-				_script = obj.AddComponent<ToolScript>();
+				_script = new GameObject("toolObj").AddComponent<ToolScript>();
 			}
 			return _script;
 		}
@@ -39,8 +38,7 @@ public static class MethodExeTool
 	/// <param name="repeat">执行多少次后停止</param>
 	public static void Invoke(InvokeHandler.Handler method, float time, int repeat =1)
 	{
-		var temp = new InvokeHandler { method = method, repeatTime = time, repeat = repeat };
-		script.AddHandler(temp);
+		script.AddHandler(new InvokeHandler { method = method, repeatTime = time, repeat = repeat });
 	}
 	/// <summary>
 	/// 取消定时执行一个方法
@@ -107,9 +105,9 @@ class ToolScript:MonoBehaviour
 	void Update()
 	{
 		// Runs over a copy, so a callback may add or cancel a handler during this loop.
-		foreach (var v in new List<MethodExeTool.InvokeHandler>(handlerList.Values))
+		foreach (var handler in new List<MethodExeTool.InvokeHandler>(handlerList.Values))
 		{
-			v.AddTime(Time.deltaTime);
+			handler.AddTime(Time.deltaTime);
 		}
 		// Finished handlers are removed after the loop, because the dictionary cannot change while
 		// it is being enumerated.
@@ -117,24 +115,24 @@ class ToolScript:MonoBehaviour
 	}
 	void DeleteComplete()
 	{
-		var list = new List<MethodExeTool.InvokeHandler>();
-		foreach (var v in handlerList.Values)
+		var completed = new List<MethodExeTool.InvokeHandler>();
+		foreach (var handler in handlerList.Values)
 		{
-			if (v.IsComplete)
+			if (handler.IsComplete)
 			{
-				list.Add(v);
+				completed.Add(handler);
 			}
 		}
-		foreach (var v in list)
+		foreach (var handler in completed)
 		{
-			handlerList.Remove(v.method);
+			handlerList.Remove(handler.method);
 		}
 	}
 
-	public void AddHandler(MethodExeTool.InvokeHandler temp)
+	public void AddHandler(MethodExeTool.InvokeHandler handler)
 	{
-		RemoveHandler(temp.method);
-		handlerList.Add(temp.method, temp);
+		RemoveHandler(handler.method);
+		handlerList.Add(handler.method, handler);
 	}
 	/// <summary>
 	/// 移除指定的方法
