@@ -10,7 +10,7 @@ public class SdkCommand : EventCommand
     {
         this.Retain();
 
-        dispatcher.AddListener(NotificationType.AdsCommonEvent, OnAdsCommandEvent);
+        dispatcher.AddListener(NotificationType.AdsCommonEvent, OnAdsCommonEvent);
         dispatcher.AddListener(NotificationType.GameStarted, OnGameStarted);
         Debug.Log($"[Sdk] Command Initialized.");
     }
@@ -23,7 +23,7 @@ public class SdkCommand : EventCommand
         sdkManager.ReportLogin();
     }
 
-    private void OnAdsCommandEvent(IEvent e)
+    private void OnAdsCommonEvent(IEvent e)
     {
         // The payload must be an AdsEvent and is forwarded unchanged for reporting.
         var adsEvent = (AdsEvent)e.data;
