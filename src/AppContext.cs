@@ -36,10 +36,10 @@ public class AppContext : MVCSContext
     }
     protected override void mapBindings()
     {
-        // These two steps run before any bindings. LoadSaveGameText makes sure the save file
+        // These two steps run before any bindings. EnsureSaveGameFile makes sure the save file
         // exists.
         FirstGameManager.Instance.InitFirstEnterGame();
-        LoadSaveGameText();
+        EnsureSaveGameFile();
         BeforeMapBindings();
         Mmo.IEnvironment env = Mmo.Env.sharedInstance;
         injectionBinder.Bind<Mmo.IEnvironment>().ToValue(env);
@@ -168,7 +168,7 @@ public class AppContext : MVCSContext
     /// <summary>
     /// Creates the folder and an empty save file when they are missing, so later reads do not fail.
     /// </summary>
-    private void LoadSaveGameText()
+    private void EnsureSaveGameFile()
     {
         string path = HexagonMissionManager.SavePath;
         FileTool.CreatFilePath(path);
