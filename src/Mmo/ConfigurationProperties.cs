@@ -13,9 +13,9 @@ namespace Mmo
         {
         }
 
-        public ConfigurationProperties(string param)
+        public ConfigurationProperties(string prefix)
         {
-            Prefix = param;
+            Prefix = prefix;
         }
     }
 }
