@@ -71,18 +71,18 @@ public class BandManager
             //0：无；1：训练场通关任务（编号）；2：通关死亡任务（次数）；3:5场广告（次数）; 4:10分钟免费
             var progress = 0;
             var player = playerManager.player;
-            if (member.def.unlockType == 1)
+            if (member.def.unlockType == DalrorenConsts.UnlockMission)
             {
                 progress = player.GetMission(MissionType.Training)?.level ?? 0;
             }
-            else if (member.def.unlockType == 2)
+            else if (member.def.unlockType == DalrorenConsts.UnlockDeath)
             {
                 progress = player.GetStatNumber(PlayerStatType.DeathMissionSuccessNumber);
             }
-            else if (member.def.unlockType == 3)
+            else if (member.def.unlockType == DalrorenConsts.UnlockAds)
             {
                 progress = player.GetStatNumber(PlayerStatType.RewardedVideoNumber);
-            }else if (member.def.unlockType == 4)
+            }else if (member.def.unlockType == DalrorenConsts.UnlockFree)
             {
                 progress = 0;
             }

@@ -78,7 +78,7 @@ public class HexagonSetup : MonoBehaviour
         {
             // Deletes only the saved player key; data in memory stays until the next autosave
             // writes it back.
-            PlayerPrefs.DeleteKey("PlayerDataKey");
+            PlayerPrefs.DeleteKey(GameConst.PlayerDataKey);
         }
     }
 }
